@@ -1,0 +1,44 @@
+using System;
+using System.Collections.Generic;
+using MiniJSON;
+
+/// <summary>
+/// Saved pet stats; the task panel treats one point as 100 percent.
+/// </summary>
+public class MPBAvatarState {
+   public float health;
+   public float hunger;
+   public float joy;
+   public float energy;
+   public float age;
+
+
+   /// <summary>
+   /// Written with the same five keys that DeserializeFromJSON reads.
+   /// </summary>
+   public string SerializeToJSON(){
+      Dictionary<string,object> jsonDict = new Dictionary<string, object>();
+      jsonDict["health"] = health;
+      jsonDict["hunger"] = hunger;
+      jsonDict["joy"] = joy;
+      jsonDict["energy"] = energy;
+      jsonDict["age"] = age;
+      return Json.Serialize(jsonDict);
+   }
+
+   public static MPBAvatarState DeserializeFromJSON(string jsonString){
+      // Any missing key throws KeyNotFoundException, and JSON that is not an object leaves
+      // jsonDict null.
+      Dictionary<string, object> jsonDict = Json.Deserialize(jsonString) as Dictionary<string,object>;
+      MPBAvatarState obj =  new MPBAvatarState();
+
+      obj.health = Convert.ToSingle(jsonDict["health"]);
+      obj.hunger = Convert.ToSingle(jsonDict["hunger"]);
+      obj.joy = Convert.ToSingle(jsonDict["joy"]);
+      obj.energy = Convert.ToSingle(jsonDict["energy"]);
+      obj.age = Convert.ToSingle(jsonDict["age"]);
+
+
+      return obj;
+   }
+}
