@@ -60,7 +60,7 @@ public class BrainlingCharacterManager : MonoBehaviour, IRoomSwitch {
 	}
 	
 	public void TaskComplete(string status, string questName, MPBQuest.QType type) {
-		if(status=="complete") {
+		if(status=="completed") {
 			
 			anim.SetInteger ("ActionType", 102);
 			anim.SetTrigger ("ActionStateStartTrigger");

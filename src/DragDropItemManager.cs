@@ -404,7 +404,7 @@ public class DragDropItemManager : MonoBehaviour
 			// UPDATE IMAGE
 			foreach( NUAssetContainer asset in item.assets )
 			{
-				if( asset.id == NUAssetContainer.Identity.ICON && asset.type == NUAssetContainer.Type.Atlas )
+				if( asset.id == NUAssetContainer.Identifier.Icon && asset.type == NUAssetContainer.Type.Atlas )
 				{
 					Debug.Log( "DragDropItemManager : ManageItem : load icon : " + asset.assetRef );
 					currentSprite.sprite2D = Resources.Load<Sprite>(asset.assetRef);

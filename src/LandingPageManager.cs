@@ -74,9 +74,9 @@ public class LandingPageManager : Manager
 		switch (button_name)
 		{
 			case "btn_play":
-				// LoadLevel takes effect after this frame, so the ad and music calls below still
-				// run.
-				Application.LoadLevel("page_brainling");
+				// The scene manager loads the level after this frame, so the ad and music calls
+				// below still run.
+				NUBroadcastMessenger<string>.Broadcast("LoadScene", "MainScene");
 				NUSingleton<FuseScript>.Instance.ShowAd("PRESS_PLAY");
 
 			NUSingletonMonoBehaviour<NUSoundManager>.Instance.PlayBackgroundTrack(

@@ -222,7 +222,7 @@ public class NUItemDatabase : NUSingleton<NUItemDatabase>
 	public void SaveDatabaseToPersistantStore(string fileName)
 	{		
 		Dictionary<string, object> jsonObj = new Dictionary<string, object>();
-		List<Object> jsonList = new List<Object>();
+		List<object> jsonList = new List<object>();
 
 		string path = Application.persistentDataPath+"/"+fileName;
 		// Overwrites any existing file; it is closed only if serialization succeeds.
@@ -282,7 +282,7 @@ public class NUItemDatabase : NUSingleton<NUItemDatabase>
 		
 		// The root must be an object with a "db" list of per-item JSON strings, as
 		// SaveDatabaseToPersistantStore writes.
-		List<Object> dbs = (List<Object>)dataObj["db"];
+		List<object> dbs = (List<object>)dataObj["db"];
 
 		foreach(var rewardData in dbs)
 		{
