@@ -10,9 +10,9 @@ using System;
 using System.IO;
 using UnityEngine;
 
-static class Program
+public static class Program
 {
-    static readonly string[] Levels = {
+    public static readonly string[] Levels = {
         "ObbLoader", "GameRoot", "page_loading", "page_landing", "page_brainling", "page_shop",
         "page_inventory", "page_arcade", "page_achievements", "page_settings",
         "minigame_brainmash", "minigame_match2", "minigame_runner", "minigame_pinball",
@@ -67,7 +67,7 @@ static class Program
     }
 
     /// <summary>The objects each scene would hold, with the Inspector values the code reads.</summary>
-    static void Place(string level)
+    public static void Place(string level)
     {
         if (level == "ObbLoader")
         {

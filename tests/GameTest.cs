@@ -26,7 +26,7 @@ public abstract class GameTest : IDisposable
         foreach (Action a in restore) a();
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         Host.Reset(dataDir);
         try { Directory.Delete(dataDir, true); } catch (IOException) { }
