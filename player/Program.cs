@@ -20,9 +20,11 @@ public static class Program
 
     static int Main(string[] args)
     {
-        string data = args.Length > 0 ? args[0] : Path.Combine(Path.GetTempPath(), "pet-player");
+        // A device's storage: the app's files folder, and the camera folder that photos go to.
+        string storage = args.Length > 0 ? args[0] : Path.Combine(Path.GetTempPath(), "pet-player");
+        Directory.CreateDirectory(Path.Combine(storage, "DCIM", "Camera"));
         Host.echo = true;
-        Host.Reset(data);
+        Host.Reset(Path.Combine(storage, "Android", "data", Application.bundleIdentifier, "files"));
         Host.levels.AddRange(Levels);
         Host.onLevelLoaded += Place;
 
@@ -76,7 +78,20 @@ public static class Program
         else if (level == "GameRoot")
         {
             new GameObject("GameRoot").AddComponent<MPBGameRootScript>();
-            NUSceneManager scenes = new GameObject("SceneManager").AddComponent<NUSceneManager>();
+            // The scene manager's object is kept through level loads: billing and comScore live on it.
+            GameObject manager = new GameObject("SceneManager");
+            NUSceneManager scenes = manager.AddComponent<NUSceneManager>();
+            manager.AddComponent<AIStoreBridge>();
+            ComScore comScore = manager.AddComponent<ComScore>();
+            comScore.CustomerC2 = "YOUR_COMSCORE_C2";
+            comScore.PublisherSecret = "YOUR_COMSCORE_PUBLISHER_SECRET";
+            new GameObject("DressUpController").AddComponent<MPBDressUpController>();
+            new GameObject("SocialManager").AddComponent<NUSocialManager>();
+            new GameObject("XplodeInitialize").AddComponent<XplodeInitialize>();
+            NDSCoreInitialize nds = new GameObject("NDSCoreInitialize").AddComponent<NDSCoreInitialize>();
+            nds.applicationId = "YOUR_NDS_APPLICATION_ID";
+            nds.clientKey = "YOUR_NDS_CLIENT_KEY";
+            new GameObject("NUPluginProcessor").AddComponent<NUPluginProcessor>();
             scenes.nodes = new[] {
                 Node("LandingScene", "page_landing"), Node("MainScene", "page_brainling"),
                 Node("StoreScene", "page_shop"), Node("InventoryScene", "page_inventory"),

@@ -60,7 +60,8 @@ public class BrainlingCharacterManager : MonoBehaviour, IRoomSwitch {
 	}
 	
 	public void TaskComplete(string status, string questName, MPBQuest.QType type) {
-		if(status=="completed") {
+		// A sleeping pet does not cheer: the cheer would replace ActionType 4, which Wakeup needs.
+		if(status=="completed" && NUSingletonMonoBehaviour<MPBLifecycleManager>.Instance.BrainlingState != "SLEEPING") {
 			
 			anim.SetInteger ("ActionType", 102);
 			anim.SetTrigger ("ActionStateStartTrigger");

@@ -525,7 +525,7 @@ public class DragDropItemManager : MonoBehaviour
 
 
 			// The dressing room always opens on shirts.
-			ChangeItemTypeByTag(gm.currentRoom, "shirt");
+			ChangeItemTypeByTag("clothing", "shirt");
 			break;
 			
 		default:

@@ -62,7 +62,9 @@ public class MPBLifecycleManager : NUSingletonMonoBehaviour<MPBLifecycleManager>
     {
         ShouldCelebrateBirthday = false;
 
-        NUBroadcastMessenger<NUItem>.AddListener("UseItem", Consume);
+        // Each visit to the pet page initializes again; the listener is added on the first only.
+        if (m_lConsumptionQueue == null)
+            NUBroadcastMessenger<NUItem>.AddListener("UseItem", Consume);
         m_lConsumptionQueue = new List<MPBConsumptionQueueItem>();
         m_lEmotionQueue = new List<MPBEmotionQueueItem>();
         m_lEmotions = new List<MPBEmotion>();
@@ -833,9 +835,7 @@ public class MPBLifecycleManager : NUSingletonMonoBehaviour<MPBLifecycleManager>
             if (jsonSaveData.ContainsKey("AgeInSeconds"))
             {
                 AgeInSeconds = ((double)jsonSaveData["AgeInSeconds"]);
-                // Converting to Int32 rounds to the nearest value, so this can be one above the
-                // floored age. The checks below correct it.
-                OldAge = Mathf.FloorToInt(System.Convert.ToSingle(System.Convert.ToInt32(AgeInSeconds / AgeScalar)));
+                OldAge = Mathf.FloorToInt(System.Convert.ToSingle(AgeInSeconds / AgeScalar));
             }
 
             if (jsonSaveData.ContainsKey("RelativeBirthSeconds"))

@@ -120,9 +120,8 @@ public class MPBQuestManager : NUSingleton<MPBQuestManager>{
         bool questFound = false;
         MPBQuest newQuest = new MPBQuest();
         
-        // The int overload of Random.Range excludes the upper bound, so only the first seven QType
-        // values (0 to 6) can be drawn.
-        MPBQuest.QType questType = (MPBQuest.QType) UnityEngine.Random.Range(0, 7);
+        // The int overload of Random.Range excludes the upper bound: any of the eight QType values.
+        MPBQuest.QType questType = (MPBQuest.QType) UnityEngine.Random.Range(0, 8);
         
         string questTags      = null;
         string questResponse = null;
@@ -158,9 +157,8 @@ public class MPBQuestManager : NUSingleton<MPBQuestManager>{
         else if(questType == MPBQuest.QType.ARCADE)
         {
             string gameType;
-            // Upper bound is exclusive, so game is 0 to 4; case 5 and default are never reached
-            // here.
-            int game = UnityEngine.Random.Range(0, 5);
+            // Upper bound is exclusive, so game is 0 to 5; default is never reached here.
+            int game = UnityEngine.Random.Range(0, 6);
             switch(game)
             {
                 case 0:

@@ -44,7 +44,7 @@ public class RemoveItemDotLineAttachement : MonoBehaviour {
 			foreach (Transform child in transform) {
 				child.active = false;
 			}
-		} else if(isVisible == false){ 
+		} else if(isVisible == false && NUSingleton<NUItemInventory>.Instance.equipedSlotsSimple[socketName] != "default"){ 
 			foreach (Transform child in transform) {
 				child.active = true;
 			}

@@ -96,7 +96,8 @@ namespace Holoville.HOTween
         readonly TweenDelegate.TweenCallbackWParms onComplete;
         readonly object[] onCompleteParms;
         readonly List<Channel> channels = new List<Channel>();
-        float elapsed;
+        // Kept in double so that summed frame deltas reach the duration on the expected frame.
+        double elapsed;
         bool started;
 
         internal Tweener(object target, float duration, TweenParms parms)
@@ -145,9 +146,9 @@ namespace Holoville.HOTween
                     channel.from = channel.get();
                 }
             }
-            float time = elapsed - delay;
+            double time = elapsed - delay;
             bool done = time >= duration;
-            float factor = done ? 1f : Evaluate(easeType, time / duration);
+            float factor = done ? 1f : Evaluate(easeType, (float)(time / duration));
             foreach (Channel channel in channels)
             {
                 channel.set(done ? channel.to : Interpolate(channel.type, channel.from, channel.to, factor));
@@ -157,9 +158,18 @@ namespace Holoville.HOTween
 
         internal void Complete()
         {
-            if (onComplete != null)
+            if (onComplete == null)
+            {
+                return;
+            }
+            // As in Unity, where HOTween runs inside a MonoBehaviour's Update, a throwing callback is logged.
+            try
             {
                 onComplete(new TweenEvent(onCompleteParms));
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
             }
         }
 

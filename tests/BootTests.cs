@@ -14,8 +14,6 @@ public class BootTests : GameTest
         Host.Run(2);
     }
 
-    public override void Dispose() { Host.onLevelLoaded -= Program.Place; base.Dispose(); }
-
     static string ObbPath() { return GooglePlayDownloader.GetMainOBBPath(GooglePlayDownloader.GetExpansionFilePath()); }
 
     [Fact]

@@ -191,7 +191,7 @@ namespace QuaneTro
 					// takes about one second after the 0.25 delay.
 					progress += Time.deltaTime*speed;
 				}
-				transform.rotation = Quaternion.AngleAxis(angle, Vector3.up);
+				transform.rotation = Quaternion.AngleAxis(m_animating ? end : angle, Vector3.up);
 				if (callback != null)
 				{
 					callback(this);

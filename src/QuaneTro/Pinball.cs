@@ -27,6 +27,8 @@ namespace QuaneTro
 		public int bumperPoints = 100;
 		// points for each hit on a drop target (PinballMoveableBlocker)
 		public int targetPoints = 250;
+		// the ball icons, one hidden per lost ball; found in the scene when not set
+		public BallHolder ballHolder;
 
 		private Vector3 m_initalPos;
 		private int m_balls;
@@ -41,6 +43,10 @@ namespace QuaneTro
 
 		private void Start()
 		{
+			if(ballHolder == null)
+			{
+				ballHolder = (BallHolder)FindObjectOfType(typeof(BallHolder));
+			}
 			BaseGameManager.sendScore(m_score);
 			BaseGameManager.sendLives(m_balls);
 		}
@@ -160,6 +166,10 @@ namespace QuaneTro
 		{
 			m_balls--;
 			BaseGameManager.sendLives(m_balls);
+			if(ballHolder)
+			{
+				ballHolder.HideBall();
+			}
 			if(m_balls <= 0)
 			{
 				m_state = PinballState.OVER;

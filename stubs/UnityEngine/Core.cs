@@ -473,7 +473,7 @@ namespace UnityEngine
         public static bool isLoadingLevel { get { return Host.pendingLevel != null; } }
         public static int targetFrameRate { get; set; }
         public static bool runInBackground { get; set; }
-        public static string bundleIdentifier { get { return "com.example.pet"; } }
+        public static string bundleIdentifier { get { return "com.example.virtualpet"; } }
         public static string version { get { return "1.0"; } }
         public static void LoadLevel(string name) { Host.RequestLevel(name); }
         public static void LoadLevel(int index) { Host.RequestLevel(Host.LevelName(index)); }

@@ -18,6 +18,9 @@ namespace UnityEngine
         public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "pet-data");
         /// <summary>The folder holding Resources/ (the program's own folder).</summary>
         public static string dataPath = AppContext.BaseDirectory;
+        /// <summary>Sets the folder the native SaveMediaToAlbum stand-in writes into (null: $ALBUM_DIR, else ./album).</summary>
+        public static void SetAlbumDir(string folder) { Host_SetAlbumDir(folder); }
+        [System.Runtime.InteropServices.DllImport("__Internal")] static extern void Host_SetAlbumDir(string folder);
         /// <summary>Raised once per frame after Update and the coroutines, with Time.deltaTime.</summary>
         public static event Action<float> onFrame;
         /// <summary>Raised by Reset, for stand-ins to clear their static state.</summary>
@@ -45,7 +48,7 @@ namespace UnityEngine
             if (echo) Console.WriteLine(line);
         }
 
-        /// <summary>Clears everything between tests: objects, time, input, prefs, logs, and the stand-ins' state.</summary>
+        /// <summary>Clears everything between tests: objects, time, input, prefs, logs, levels, and the stand-ins' state.</summary>
         public static void Reset(string dataFolder = null)
         {
             foreach (GameObject go in objects.ToArray()) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
@@ -54,6 +57,7 @@ namespace UnityEngine
             keysDown.Clear(); keysUp.Clear(); keysHeld.Clear(); pendingKeys.Clear(); touches.Clear(); pendingTouches.Clear(); axes.Clear();
             PlayerPrefs.values.Clear();
             pendingLevel = null; pendingLoad = null; quitRequested = false; placing = false;
+            levels.Clear(); onLevelLoaded = null;
             Time.timeScale = 1f; Time.time = 0; Time.realtimeSinceStartup = 0; Time.frameCount = 0; levelLoadTime = 0;
             Application.loadedLevelName = ""; Application.loadedLevel = 0;
             if (dataFolder != null) { persistentDataPath = dataFolder; Directory.CreateDirectory(dataFolder); }

@@ -2,7 +2,8 @@
  * (feedback and engagement events), NDSCore (the server SDK's native start) and SaveMediaToAlbum
  * (saves an image into the photo album). Built into lib__Internal.so beside the assemblies.
  * The SDK calls print what the native SDK would do. _SaveImagetoAlbum writes the bytes it is given
- * to a new file image_<n>.png in the album folder: $ALBUM_DIR, or "./album" when it is not set. */
+ * to a new file image_<n>.png in the album folder: the one Host_SetAlbumDir gave, else $ALBUM_DIR, or
+ * "./album" when neither is set. */
 #include <stdio.h>
 #include <stdlib.h>
 #include <sys/stat.h>
@@ -32,9 +33,17 @@ void NDSCORE_Initialize(const char *application_id, const char *client_key)
 	fflush(stdout);
 }
 
+static char album_dir[4096];
+
+/* The host's setter for the album folder (NULL or "" goes back to $ALBUM_DIR or ./album). */
+void Host_SetAlbumDir(const char *dir)
+{
+	snprintf(album_dir, sizeof album_dir, "%s", dir == NULL ? "" : dir);
+}
+
 void _SaveImagetoAlbum(const void *bytes, int length)
 {
-	const char *dir = getenv("ALBUM_DIR");
+	const char *dir = album_dir[0] != '\0' ? album_dir : getenv("ALBUM_DIR");
 	char path[4096];
 	FILE *file;
 	int n;
