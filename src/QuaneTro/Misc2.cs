@@ -5,13 +5,11 @@ namespace QuaneTro
 	public class Misc2
 	{
 		/// <summary>
-		/// True on phones and tablets (Android, iOS), where input comes from touches instead of
-		/// the keyboard.
+		/// The same test as Misc.isMobilePlatform, under the name the runner uses.
 		/// </summary>
 		public static bool isMobilePlatform()
 		{
-			return Application.platform == RuntimePlatform.Android ||
-				Application.platform == RuntimePlatform.IPhonePlayer;
+			return Misc.isMobilePlatform();
 		}
 	}
 }
