@@ -40,6 +40,14 @@ public class Manager : MonoBehaviour
 		}
 	}
 
+	protected void OnDragStart ()
+	{
+		// The drag of "prop_icon" starts under the same rule as its drop.
+		if (gm.currentRoomState != "store" && gm.currentRoomState != "inventory" && UICamera.lastHit.collider.name == "prop_icon") {
+			NUBroadcastMessenger<float>.Broadcast ("DragItemStart", 1f);
+		}
+	}
+
 	protected void OnDrop (GameObject go)
 	{
 

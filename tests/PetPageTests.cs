@@ -14,6 +14,9 @@ public class PetPageTests : GameTest
     readonly List<string> sent = new List<string>();
     Collider capsule;
     Animator anim;
+    // Where the scene holds the switcher's icon; a drop puts it back there.
+    static readonly Vector3 IconAt = new Vector3(-0.4f, -0.8f, 0);
+    static Vector3 IconPos => Obj("prop_icon").transform.position;
 
     static GameManager gm => GameManager.Instance;
     static NUItemInventory inv => NUItemInventory.Instance;
@@ -122,7 +125,7 @@ public class PetPageTests : GameTest
         Make(UI + "selector_items", typeof(UIWidget));
         Make(UI + "gameselector").SetActive(false);
         Make(UI + "panel_liquidClip", typeof(UIPanel));
-        Make(Props + "prop_icon", typeof(UI2DSprite), typeof(UIDragDropItem), typeof(BoxCollider));
+        Make(Props + "prop_icon", typeof(UI2DSprite), typeof(UIDragDropItem), typeof(BoxCollider)).transform.position = IconAt;
         Make(Props + "item_count", typeof(UILabel));
         Make(UI + "clothing_item_switcher/clothing_icon", typeof(UI2DSprite));
         Make("backgrounds/control_room", typeof(SpriteRenderer));
@@ -205,7 +208,7 @@ public class PetPageTests : GameTest
         DropOnPet();
         Assert.Equal(hunger + 0.15f, stats.hunger, 4);
         Assert.Equal(stats.hunger, Obj("vitals_hunger").transform.Find("green_liquid").localScale.y, 4);
-        Assert.Equal((1, "apple 1"), (Has("m2ogZeP2SD"), Icon));
+        Assert.Equal((1, "apple 1", IconAt), (Has("m2ogZeP2SD"), Icon, IconPos));
         // The pet eats it: the prop on its wrist bone, the eating animation, and the First Bite achievement paid.
         Assert.Equal(("r_wrist", 1), (Obj("apple(Clone)").transform.parent.name, anim.GetInteger("ActionType")));
         Assert.Equal(coins + 50, inv.GetNumberOfCredits());
@@ -227,7 +230,7 @@ public class PetPageTests : GameTest
         stats.energy = 0.01f;
         DropOnPet();
         Sent("Speech I just don't feel like it, sorry!");
-        Assert.Equal(1, Has("m2ogZeP2SD"));
+        Assert.Equal((1, IconAt), (Has("m2ogZeP2SD"), IconPos));
         Tap("rarrow_btn");
         DropOnPet();
         Assert.Equal((0, 0.36f), (Has("energy_soda"), (float)Math.Round(stats.energy, 3)));

@@ -1,5 +1,5 @@
 // Stand-in for NGUI's UICamera: the component on a UI camera that sends touch events (OnClick,
-// OnDrop) to the object whose collider a touch hits, and to the generic event handler. Touches
+// OnDragStart, OnDrop) to the object whose collider a touch hits, and to the generic event handler. Touches
 // here come from the host: Host.Click and Host.Drop say what was hit.
 using UnityEngine;
 
@@ -67,19 +67,23 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Drags dragged (which must be active with an enabled collider) and releases it over target:
-		/// when target is active with an enabled collider, sets UICamera.lastHit to it and sends
+		/// Drags dragged (which must be active with an enabled collider): sets UICamera.lastHit to its
+		/// collider and sends OnDragStart to it and to UICamera.genericEventHandler. Then releases it
+		/// over target: when target is active with an enabled collider, sets UICamera.lastHit to it and sends
 		/// OnDrop(dragged) to target and to UICamera.genericEventHandler; then an enabled
 		/// UIDragDropItem on dragged gets OnDragDropRelease with what it was released over (null for
 		/// nothing).
 		/// </summary>
 		public static void Drop(GameObject dragged, GameObject target)
 		{
-			if (UICamera.HitCollider(dragged) == null)
+			Collider d = UICamera.HitCollider(dragged);
+			if (d == null)
 			{
 				Log("Drag of " + (dragged == null ? "null" : dragged.name) + " hits nothing (no enabled collider on an active object)");
 				return;
 			}
+			UICamera.SetLastHit(d);
+			UICamera.Notify(dragged, "OnDragStart", null);
 			Collider c = UICamera.HitCollider(target);
 			GameObject surface = c != null ? target : null;
 			if (c != null)
