@@ -1,10 +1,9 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
 /// One piece of the character for one socket, named "socket_socket_part" (e.g. "hat_socket_cap02").
-/// Its asset is the material the character's skin shows for it. Load asks for the asset, which
-/// arrives once the frame's updates have run, as a download would. Unload lets it go.
+/// Its asset is the material the character's skin shows for it. Load loads the asset from
+/// Resources; Unload lets it go.
 /// </summary>
 [System.Serializable]
 public class CharacterElement
@@ -13,15 +12,6 @@ public class CharacterElement
 
 	[System.NonSerialized]
 	Material loadedMaterial;
-
-	// Elements asked for and not loaded yet; they load at the end of the frame's updates.
-	static readonly List<CharacterElement> loading = new List<CharacterElement>();
-
-	static CharacterElement()
-	{
-		Host.onFrame += FinishLoading;
-		Host.onReset += () => loading.Clear();
-	}
 
 	public CharacterElement(string name)
 	{
@@ -42,19 +32,15 @@ public class CharacterElement
 	}
 
 	/// <summary>
-	/// Asks for the element's asset unless it is loaded or already asked for. True if it is loaded.
+	/// Loads the element's asset unless it is loaded. True if it is loaded.
 	/// </summary>
 	public bool Load()
 	{
-		if (IsLoaded)
+		if (!IsLoaded)
 		{
-			return true;
+			loadedMaterial = (Material)Resources.Load(name, typeof(Material));
 		}
-		if (!loading.Contains(this))
-		{
-			loading.Add(this);
-		}
-		return false;
+		return IsLoaded;
 	}
 
 	/// <summary>
@@ -63,14 +49,5 @@ public class CharacterElement
 	public void Unload()
 	{
 		loadedMaterial = null;
-	}
-
-	static void FinishLoading(float deltaTime)
-	{
-		foreach (CharacterElement element in loading)
-		{
-			element.loadedMaterial = (Material)Resources.Load(element.name, typeof(Material));
-		}
-		loading.Clear();
 	}
 }

@@ -5,8 +5,8 @@ using MiniJSON;
 
 /// <summary>
 /// Builds the pet from a configuration: one CharacterElement for each category (socket), chosen from
-/// the element data in Resources/CharacterElementDatabase.json. The elements' assets load a frame
-/// after they are asked for (PreLoad, ConfigReady); Generate builds the character from them.
+/// the element data in Resources/CharacterElementDatabase.json. The elements' assets load when
+/// they are asked for (PreLoad, ConfigReady); Generate builds the character from them.
 /// </summary>
 public class CharacterGenerator
 {
@@ -16,11 +16,6 @@ public class CharacterGenerator
 	// Category (socket) -> its elements, in the data's order; the first is the socket's default.
 	static Dictionary<string, List<CharacterElement>> database;
 	static List<string> rigs;
-
-	static CharacterGenerator()
-	{
-		Host.onReset += () => { database = null; rigs = null; };
-	}
 
 	/// <summary>
 	/// Category -> the element equipped there, every category of the data, in the data's order.
@@ -132,7 +127,7 @@ public class CharacterGenerator
 	}
 
 	/// <summary>
-	/// Asks for the assets of every equipped element that is not loaded.
+	/// Loads the assets of every equipped element that is not loaded.
 	/// </summary>
 	public void PreLoad()
 	{
@@ -143,8 +138,7 @@ public class CharacterGenerator
 	}
 
 	/// <summary>
-	/// True when every equipped element is loaded; asks for those that are not, so it turns true
-	/// after the frame's updates.
+	/// True when every equipped element is loaded; loads those that are not first.
 	/// </summary>
 	public bool ConfigReady
 	{

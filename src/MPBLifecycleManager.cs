@@ -62,9 +62,7 @@ public class MPBLifecycleManager : NUSingletonMonoBehaviour<MPBLifecycleManager>
     {
         ShouldCelebrateBirthday = false;
 
-        // Each visit to the pet page initializes again; the listener is added on the first only.
-        if (m_lConsumptionQueue == null)
-            NUBroadcastMessenger<NUItem>.AddListener("UseItem", Consume);
+        NUBroadcastMessenger<NUItem>.AddListener("UseItem", Consume);
         m_lConsumptionQueue = new List<MPBConsumptionQueueItem>();
         m_lEmotionQueue = new List<MPBEmotionQueueItem>();
         m_lEmotions = new List<MPBEmotion>();

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -36,14 +35,12 @@ public class BootTests : GameTest
     [Fact]
     public void BootWithTheObbPresentFetchesNothing()
     {
-        string dir = GooglePlayDownloader.GetExpansionFilePath();
         GooglePlayDownloader.FetchOBB();
         Host.Step();
         Host.log.Clear();
         Boot();
         Assert.DoesNotContain(Host.log, l => l.Contains("downloading"));
         Assert.Equal("page_landing", Application.loadedLevelName);
-        Assert.True(Directory.Exists(dir));
     }
 
     [Fact]

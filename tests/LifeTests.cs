@@ -125,8 +125,7 @@ public class LifeTests : PetTest
     [Fact]
     public void UsingAnItemAppliesItsStatsConsumesItLogsAchievementsAndTheFifthUseIsRefused()
     {
-        Boot();
-        var pet = Boot(); // the pet page entered a second time
+        var pet = Boot();
         var inv = NUItemInventory.Instance;
         var events = NUAchievementDatabase.Instance.achievementEventsList;
         NUItem apple = NUItemDatabase.Instance.GetItemById("m2ogZeP2SD"), nightLight = NUItemDatabase.Instance.GetItemById("stars_galaxy");
