@@ -365,11 +365,12 @@ public class PetPageTests : GameTest
         var economy = NUSingleton<NDSEconomy>.Instance;
         NUSingleton<NUStorefront>.Instance.initialize();
         // The server's answers arrive on a worker thread.
-        for (int i = 0; i < 500 && (economy.virtualProducts.Count < 2 || economy.realProducts.Count < 2); i++) System.Threading.Thread.Sleep(10);
+        for (int i = 0; i < 500 && (economy.virtualProducts.Count < 2 || economy.realProducts.Count < 5); i++) System.Threading.Thread.Sleep(10);
         NUSingleton<NUStorefront>.Instance.Synchronize();
         NUItem apple = Item("m2ogZeP2SD");
         Assert.Equal(("Apple", "A crunchy red apple.", 10), (apple.name, apple.description, apple.cost));
         Assert.Equal("Comfy blue underpants.", Item("bwX6mGtkGs").description);
-        Assert.Equal(new[] { 2500, 5000 }, economy.realProducts.Select(p => p.currencyAmount).OrderBy(n => n));
+        // The development row that is not published is left out.
+        Assert.Equal(new[] { 2500, 5000, 15000, 25000, 50000 }, economy.realProducts.Select(p => p.currencyAmount).OrderBy(n => n));
     }
 }

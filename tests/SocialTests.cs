@@ -36,12 +36,17 @@ public class SocialTests : GameTest
             item.AddComponent<NUAchievementComponent>();
             return item;
         });
-        Host.Place(() => Make("layout", null, typeof(NUAchievementLayout)).GetComponent<NUAchievementLayout>().achievementsContainer
-            = Make("grid", null, typeof(UIGrid)).transform);
+        Host.Place(() => {
+            UIGrid grid = Make("grid", null, typeof(UIGrid)).GetComponent<UIGrid>();
+            (grid.arrangement, grid.cellHeight) = (UIGrid.Arrangement.Vertical, 120);
+            Make("layout", null, typeof(NUAchievementLayout)).GetComponent<NUAchievementLayout>().achievementsContainer = grid.transform;
+        });
         Host.Step();
 
         var rows = GameObject.Find("grid").GetComponentsInChildren<NUAchievementComponent>().ToDictionary(c => c.achievement.id, c => c.transform);
         Assert.Equal(21, rows.Count);
+        // One row a cell, down the grid in the database's order (ids 1 to 21).
+        Assert.All(rows, r => Assert.Equal(new Vector3(0, -120 * (int.Parse(r.Key) - 1), 0), r.Value.localPosition));
         Transform graduate = rows["21"];
         Assert.Equal(new[] { "Graduate", "Finish the tutorial.", "500" }, new[] { "name", "description", "coin_reward" }.Select(l => graduate.Find(l).GetComponent<UILabel>().text));
         Assert.Equal("achievement_21", graduate.Find("icon").GetComponent<UI2DSprite>().sprite2D.name);

@@ -51,6 +51,8 @@ public class StoreTests : GameTest
 
     GameObject gui;
     StorePageManager store;
+    // The coin packs the billing inventory sells, as page_coins shows them.
+    static readonly string[] Packs = { "zL9lvgywQ8", "U40Ll06wkz", "smYgbs1CZK", "qoeTL9L6Dk", "2136978316" };
 
     GameObject Find(string path) { return gui.transform.Find(path).gameObject; }
     void Tap(string path) { Tap(gui.transform, path); }
@@ -79,7 +81,7 @@ public class StoreTests : GameTest
             var pages = new[] { Obj("page_categories", gui), Obj("page_items", gui), Obj("page_coins", gui) };
             foreach (string c in new[] { "food", "clothing", "headgear" }) Btn("category_" + c, pages[0]);
             Obj("item_list", Obj("store_itemShop", pages[1], typeof(UIDragScrollView)), typeof(UIScrollView), typeof(UIPanel));
-            foreach (string id in new[] { "zL9lvgywQ8", "smYgbs1CZK" })
+            foreach (string id in Packs)
             {
                 var pack = Obj("pack_" + id, pages[2]);
                 var util = Btn("btn_pack", pack).AddComponent<IARealProductItemUtil>();
@@ -219,13 +221,13 @@ public class StoreTests : GameTest
     public void CoinPackShowsItsLabelsStaysUnpaidAndCreditsOnlyWhenCompleted()
     {
         NUStorefront.Instance.initialize();
-        Assert.True(SpinWait.SpinUntil(() => NDSEconomy.Instance.realProducts.Count == 2, 5000));
+        Assert.True(SpinWait.SpinUntil(() => NDSEconomy.Instance.realProducts.Count == 5, 5000));
         var statuses = new List<string>();
         NUBroadcastMessenger<string, string>.AddListener("RealProductStatus", (id, s) => statuses.Add(s));
         var inv = NUItemInventory.Instance;
         PlaceStore(2);
         Transform pile = Find("page_coins/pack_zL9lvgywQ8").transform;
-        Assert.Equal("2500", Text(pile, "coinCount"));
+        Assert.Equal(new[] { "2500", "5000", "15000", "25000", "50000" }, Packs.Select(id => Text(Find("page_coins/pack_" + id).transform, "coinCount")));
         Assert.Equal("$0.99", Text(pile, "price"));
         GameObject panel = Find("processing/panel");
 
@@ -238,8 +240,7 @@ public class StoreTests : GameTest
         Assert.False(panel.activeSelf);
         Assert.Equal(new[] { 0, 0 }, new[] { inv.GetNumberOfCredits(), inv.GetTotalNumberOfIAP() });
 
-        // Paid (the test's own call): the economy's amount, or the built-in one for a pack the
-        // economy does not list.
+        // Paid (the test's own call): the economy's amount.
         Host.Click(pile.Find("btn_pack").gameObject);
         Host.CompleteUnibillPurchase("zL9lvgywQ8");
         Host.Step();
