@@ -1,6 +1,6 @@
 // Stand-in for NGUI's UICamera: the component on a UI camera that sends touch events (OnClick,
-// OnDragStart, OnDrop) to the object whose collider a touch hits, and to the generic event handler. Touches
-// here come from the host: Host.Click and Host.Drop say what was hit.
+// OnDragStart, OnDrop) to the object whose collider a touch hits, and to the generic event
+// handler. Touches here come from the host: Host.Click and Host.Drop say what was hit.
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
@@ -56,34 +56,35 @@ namespace UnityEngine
 		/// </summary>
 		public static void Click(GameObject go)
 		{
+			Press(go, "Click on", "OnClick");
+		}
+
+		// A touch on go (the tap of Click, the drag start of Drop): when it hits go's collider, sets
+		// UICamera.lastHit to it and sends message; otherwise logs that it hits nothing. True if it hit.
+		static bool Press(GameObject go, string touch, string message)
+		{
 			Collider c = UICamera.HitCollider(go);
 			if (c == null)
 			{
-				Log("Click on " + (go == null ? "null" : go.name) + " hits nothing (no enabled collider on an active object)");
-				return;
+				Log(touch + " " + (go == null ? "null" : go.name) + " hits nothing (no enabled collider on an active object)");
+				return false;
 			}
 			UICamera.SetLastHit(c);
-			UICamera.Notify(go, "OnClick", null);
+			UICamera.Notify(go, message, null);
+			return true;
 		}
 
 		/// <summary>
 		/// Drags dragged (which must be active with an enabled collider): sets UICamera.lastHit to its
 		/// collider and sends OnDragStart to it and to UICamera.genericEventHandler. Then releases it
-		/// over target: when target is active with an enabled collider, sets UICamera.lastHit to it and sends
-		/// OnDrop(dragged) to target and to UICamera.genericEventHandler; then an enabled
+		/// over target: when target is active with an enabled collider, sets UICamera.lastHit to it
+		/// and sends OnDrop(dragged) to target and to UICamera.genericEventHandler; then an enabled
 		/// UIDragDropItem on dragged gets OnDragDropRelease with what it was released over (null for
 		/// nothing).
 		/// </summary>
 		public static void Drop(GameObject dragged, GameObject target)
 		{
-			Collider d = UICamera.HitCollider(dragged);
-			if (d == null)
-			{
-				Log("Drag of " + (dragged == null ? "null" : dragged.name) + " hits nothing (no enabled collider on an active object)");
-				return;
-			}
-			UICamera.SetLastHit(d);
-			UICamera.Notify(dragged, "OnDragStart", null);
+			if (!Press(dragged, "Drag of", "OnDragStart")) return;
 			Collider c = UICamera.HitCollider(target);
 			GameObject surface = c != null ? target : null;
 			if (c != null)
