@@ -119,6 +119,23 @@ public class SocialTests : GameTest
     }
 
     [Fact]
+    public void SavedDialogsLoadBackByIdAndANewDeviceReadsTheBundledList()
+    {
+        NUDialogManager dialogs = NUDialogManager.Instance;
+        dialogs.AddDialogItem(new NUDialogItem { id = "hello", name = "Hello", description = "Welcome back!", type = "general" });
+        dialogs.AddDialogItem(new NUDialogItem { id = "graduate", name = "Graduate", description = "Finish the tutorial.", type = "achievement" });
+        dialogs.SaveAchievementsDatabase();
+        dialogs.dialogItems.Clear();
+
+        dialogs.LoadAchievementsDatabaseFromPersistanStore("DialogBoxes.json");
+        Assert.Equal(("Welcome back!", "achievement"), (dialogs.GetDialogItemById("hello").description, dialogs.GetDialogItemById("graduate").type));
+        dialogs.dialogItems.Clear();
+        // No saved file of this name: the bundled list, which holds no dialogs.
+        dialogs.LoadAchievementsDatabaseFromPersistanStore("NeverSaved.json");
+        Assert.Empty(dialogs.dialogItems);
+    }
+
+    [Fact]
     public void GameCenterButtonSignsInReportsTheAwardedThenShowsTheAchievements()
     {
         NUAchievementDatabase.Instance.LogAchivementEvent("brainling_ate");
