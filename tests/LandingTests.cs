@@ -14,18 +14,7 @@ public class LandingTests : GameTest
     void Load(string level) { if (pages != null) pages(level); }
     public override void Dispose() { Host.onLevelLoaded -= Load; base.Dispose(); }
 
-    // GameRoot's SDK launch objects with the Inspector values the code reads.
-    static void PlaceLaunchObjects()
-    {
-        new GameObject("XplodeInitialize").AddComponent<XplodeInitialize>();
-        new GameObject("NDSCoreInitialize").AddComponent<NDSCoreInitialize>();
-        ComScore comScore = new GameObject("ComScore").AddComponent<ComScore>();
-        comScore.CustomerC2 = "YOUR_COMSCORE_C2";
-        comScore.PublisherSecret = "YOUR_COMSCORE_PUBLISHER_SECRET";
-        new GameObject("NUPluginProcessor").AddComponent<NUPluginProcessor>();
-    }
-
-    // GameRoot's scene manager, launch objects and social manager, then page_landing's content.
+    // The player's GameRoot, then page_landing's content.
     NUSceneManager BootToLanding()
     {
         pages += level => {
@@ -42,14 +31,8 @@ public class LandingTests : GameTest
             }
             new GameObject("LandingPageManager").AddComponent<LandingPageManager>().content = content;
         };
-        NUSceneManager scenes = null;
-        Host.Place(() => {
-            PlaceLaunchObjects();
-            new GameObject("SocialManager").AddComponent<NUSocialManager>();
-            scenes = new GameObject("SceneManager").AddComponent<NUSceneManager>();
-            scenes.nodes = new[] { "LandingScene page_landing", "MainScene page_brainling", "StoreScene page_shop" }
-                .Select(n => new NUSceneManager.NUSceneNode { loadTrigger = n.Split(' ')[0], sceneFileRef = n.Split(' ')[1] }).ToArray();
-        });
+        Host.Place(() => Program.Place("GameRoot"));
+        NUSceneManager scenes = GameObject.Find("SceneManager").GetComponent<NUSceneManager>();
         for (int i = 0; i < 100 && Application.loadedLevelName != "page_landing"; i++) Host.Step();
         Assert.Equal("page_landing", Application.loadedLevelName);
         return scenes;
@@ -125,7 +108,7 @@ public class LandingTests : GameTest
     [Fact]
     public void LaunchObjectsStartFlurryComScoreAndXplodeThroughTheJavaBridge()
     {
-        Host.Place(PlaceLaunchObjects);
+        Host.Place(() => Program.Place("GameRoot"));
         Host.Step(2);
         Assert.True(Java("flurry.android.FlurryAgent.logEvent(\"App Launched\")")
             > Java("flurry.android.FlurryAgent.onStartSession(" + Activity + ", \"YOUR_FLURRY_API_KEY\")"));
