@@ -76,8 +76,10 @@ public class BrainlingCharacterManager : MonoBehaviour, IRoomSwitch {
 		case "run":
 			// Clears a queued end trigger so it can't end the new action straight away.
 			anim.ResetTrigger("ActionStateEndTrigger");
-			// Stops any ping-pong running on layer 2 so it can't fade the run layer back out.
+			// Stops any ping-pong running on layer 2 so it can't fade the run layer back out. A
+			// stopped ping-pong never marks itself finished, so that is done here.
 			StopAllCoroutines();
+			pingPongAnimationFinished = true;
 			anim.SetInteger("ActionType", 100);
 			anim.SetTrigger ("ActionStateStartTrigger");
 			anim.SetLayerWeight(2, 1.0f);			
@@ -183,7 +185,7 @@ public class BrainlingCharacterManager : MonoBehaviour, IRoomSwitch {
 			StartCoroutine(FastTweenMecanimLayerWeightPingPong(0,1,2,item_duration));
 			
 			//Attach prefab to mount point
-			if(bone != null) {
+			if(bone != null && prefab != null) {
 				// Resetting the local transform snaps the prop onto the bone at its origin with no
 				// inherited offset or scale.
 				prefab.transform.parent = bone;
@@ -253,15 +255,15 @@ public class BrainlingCharacterManager : MonoBehaviour, IRoomSwitch {
                 }
             }
 	
-			// If the same emotion wins again, a different key is picked at random so repeated
-			// updates still vary. EmotionStrength is not updated on this path and keeps its
-			// previous value.
+			// If the same emotion wins again, a different key (when there is one) is picked at
+			// random so repeated updates still vary. EmotionStrength is not updated on this path
+			// and keeps its previous value.
 			if(mostDominantEmotion.Key.ToString() == EmotionFelt){
 				UnityEngine.Random rnd = new UnityEngine.Random();
 				int key_count = avatar_emotions.PrioritizedEmotions.Keys.Count;
 				string[] keys = new string[key_count];
 				avatar_emotions.PrioritizedEmotions.Keys.CopyTo(keys,0);
-					while(true) {
+					while(key_count > 1) {
 						string random_key = keys[UnityEngine.Random.Range(0, key_count)];
 						if(random_key != EmotionFelt) {
 							EmotionFelt = random_key;

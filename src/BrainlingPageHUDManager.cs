@@ -384,9 +384,9 @@ public class BrainlingPageHUDManager : MonoBehaviour, IRoomSwitch
 		{
 			if (type == "Poke")
 			{	
-				// CancelInvoke drops every pending Invoke on this component, not just the poke.
-				// Several pokes within 0.3 seconds therefore yield a single popup.
-				CancelInvoke();
+				// Only the pending poke is dropped, so several pokes within 0.3 seconds yield a
+				// single popup.
+				CancelInvoke("DeferredPokeHandler");
 				Invoke("DeferredPokeHandler",0.3f);
 			}
 		}
@@ -520,7 +520,7 @@ public class BrainlingPageHUDManager : MonoBehaviour, IRoomSwitch
 		string dominant_positive_emotional_change = "hunger";
 		float current = hunger_mod;
 		if (health_mod > current){dominant_positive_emotional_change = "health";current = health_mod;}
-		if (joy_mod > current){dominant_positive_emotional_change = "health";current = joy_mod;}
+		if (joy_mod > current){dominant_positive_emotional_change = "joy";current = joy_mod;}
 		if (energy_mod > current){dominant_positive_emotional_change = "energy";}
 
 		// Particles appear only when at least one gauge rose. The null check stops a second burst

@@ -254,9 +254,6 @@ public class BrainlingPageManager:Manager
 		
 		IEnumerator i = ((ICollection)avatar_emotions.PrioritizedEmotions).GetEnumerator();					
 		i.Reset();
-		// This first MoveNext skips the first entry, so the first prioritized emotion is never
-		// compared.
-		i.MoveNext();
 		
 		// The default pair has a null key and a value of 0. Only emotions with a positive value
 		// can replace it.
@@ -316,9 +313,9 @@ public class BrainlingPageManager:Manager
 		NUSingletonMonoBehaviour<NUSoundManager>.Instance.Play("Audio/sfxMenuPopup");				
 		
 		
-		// Every clothes-category button is folded into one case. Its category is read later from
-		// the name after the 16th character.
-		if(buttonName.Contains("clothescategory"))
+		// Every clothes-category button (a name that starts with "clothescategory") is folded into
+		// one case. Its category is read later from the name after the 16th character.
+		if(left_string3 == "clothescategory")
         {
             buttonName = "clothingcategory_click";
    			Debug.Log("CHANGE CLOTHES CATEGORY");	

@@ -253,9 +253,9 @@ public class BrainlingShowerManager:MonoBehaviour {
 	
 	void ShowUpJoy()
 	{
-		// CancelInvoke with no argument also cancels the pending DestroyAllBubbles and KillShine
-		// calls on this component.
-		CancelInvoke();		
+		// Only the other pending ShowUpJoy calls are cancelled, so quick pops give one popup and
+		// the pending DestroyAllBubbles and KillShine calls still run.
+		CancelInvoke("ShowUpJoy");		
 		GameObject popup_prop = (GameObject)Instantiate(Resources.Load("ItemHUDStatPopup"));
 		ItemStatFloatScript popup_script = popup_prop.GetComponent<ItemStatFloatScript>();
 		Destroy(popup_prop, 5);

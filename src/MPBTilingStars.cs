@@ -29,6 +29,10 @@ public class MPBTilingStars : MonoBehaviour {
        
     }
 
+    void OnDestroy () {
+        NUBroadcastMessenger<NUItem>.RemoveListener("UseItem", NUItemHdr);
+    }
+
     void Start () {
         
     }

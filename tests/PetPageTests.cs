@@ -113,7 +113,7 @@ public class PetPageTests : GameTest
         stars.material.SetTexture("_ShadowTex", new Texture2D());
         stars.gameObject.AddComponent<MPBTilingStars>();
         Make("particles_coins_burst", typeof(ParticleSystem));
-        foreach (string g in ("selector_items/icon_control,icon_restaurant,icon_dressingroom selector_highlight,btn_close,btn_cart,btn_arcade,btn_buyCoins "
+        foreach (string g in ("selector_items/icon_control,icon_restaurant,icon_dressingroom selector_highlight,btn_close,btn_cart,btn_arcade,btn_buyCoins,btn_clothescategory "
             + "prop_item_switcher/larrow_btn,rarrow_btn brainling_actions/btn_scrubbrush,btn_joystick brainling_actions/btn_lightswitch/lightswitch "
             + "gameselector/btn_game_brainmash,btn_game_pinball,gameselector_close inventory/btn_inventory_games,btn_inventory_control,btn_inventory_food").Split(' '))
             foreach (string b in g.Substring(g.LastIndexOf('/') + 1).Split(','))
@@ -274,14 +274,52 @@ public class PetPageTests : GameTest
         Tap("btn_scrubbrush");
         Host.Run(0.5f);
         Sent("quest completed ShowerBrainling");
-        var bubbles = UnityEngine.Object.FindObjectsOfType<BoxCollider>().Where(c => c.name == "bubble_brainling").ToList();
+        var bubbles = Bubbles();
         Assert.True(bubbles.Count > 2);
         Assert.All(bubbles, b => Assert.Equal("hips", b.transform.parent.name));
         foreach (var b in bubbles.Take((int)Math.Ceiling(bubbles.Count * 0.7))) Touch(700, TouchPhase.Moved, b);
         Host.Step();
-        Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<BoxCollider>(), c => c.name == "bubble_brainling");
+        Assert.Empty(Bubbles());
         Assert.Contains(sent, l => l.StartsWith("CharacterInteraction Clean"));
         Assert.True(life.Dirtyness < 0.35, "dirt " + life.Dirtyness);
+    }
+
+    [Fact]
+    public void AShowerStartsAgainAfterAPopOnTheRightOrARunMidWash()
+    {
+        UnityEngine.Random.seed = 5;
+        PlacePage("shower");
+        life.Dirtyness = 0.4;
+        Tap("btn_scrubbrush");
+        Host.Run(0.5f);
+        // One bubble popped on the right half, and a run cuts the washing pose short.
+        Touch(700, TouchPhase.Moved, Bubbles().First());
+        NUBroadcastMessenger<string>.Broadcast("DoGamePlayAction", "run");
+        NUBroadcastMessenger<string>.Broadcast("DoGamePlayAction", "stop");
+        // The other bubbles vanish on their own; the wash still ends, so the brush starts a new one.
+        Host.Run(6);
+        life.Dirtyness = 0.4;
+        Tap("btn_scrubbrush");
+        Host.Run(0.5f);
+        Assert.NotEmpty(Bubbles());
+        // The washing pose holds the action layer 5 s, so it is still fading out after the cheer has ended.
+        Host.Run(6);
+        Assert.True(anim.GetLayerWeight(2) > 0);
+    }
+
+    static List<BoxCollider> Bubbles() => UnityEngine.Object.FindObjectsOfType<BoxCollider>().Where(c => c.name == "bubble_brainling").ToList();
+
+    [Fact]
+    public void AToyShowsJoyParticlesThatClearEvenIfThePetIsPoked()
+    {
+        Give("toy_ball");
+        PlacePage("fun");
+        DropOnPet(0.5f);
+        // Joy rose most, so its particles show; a poke does not stop them clearing 1.5 s later.
+        Assert.True(Active("emotion_joy(Clone)"));
+        Touch(500, TouchPhase.Began, capsule);
+        Host.Run(2);
+        Assert.False(Active("emotion_joy(Clone)"));
     }
 
     [Fact]
@@ -321,6 +359,9 @@ public class PetPageTests : GameTest
         PlacePage("fun");
         GoTo("dressingroom");
         Assert.StartsWith("hoodie", Icon);
+        // The button that opens the category selector is no category: the switcher keeps its shirts.
+        Tap("btn_clothescategory");
+        Assert.True(Active("prop_icon"));
         DropOnPet(0.05f);
         Sent("ChangeClothing jacket hoodie01");
         Assert.Equal(5, anim.GetInteger("ActionType"));
@@ -331,6 +372,12 @@ public class PetPageTests : GameTest
         NUBroadcastMessenger<MPBEmotionalResponceState>.Broadcast("AvatarEmotionalStateUpdate", mood);
         Assert.Equal(0.8f, anim.GetFloat("TiredRested"), 3);
         Sent("EmotionFelt TiredRested Positive");
+        // A lone emotion that wins twice in a row is felt again.
+        var sad = new MPBEmotionalResponceState();
+        sad.PrioritizedEmotions.Add("SadHappy.Negative", 1f);
+        NUBroadcastMessenger<MPBEmotionalResponceState>.Broadcast("AvatarEmotionalStateUpdate", sad);
+        NUBroadcastMessenger<MPBEmotionalResponceState>.Broadcast("AvatarEmotionalStateUpdate", sad);
+        Assert.Equal(0.5f, anim.GetFloat("SadHappy"), 3);
 
         NUBroadcastMessenger<string, string, MPBQuest.QType>.Broadcast("quest_update", "completed", "food_banana", MPBQuest.QType.FOOD);
         Host.Run(1.1f);
