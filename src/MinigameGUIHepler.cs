@@ -119,7 +119,7 @@ public class MinigameGUIHepler : MonoBehaviour {
 	public void MinigameEventHndlr(string evnt)
 	{
 		if(evnt == "LevelFinished" && HaveBonusCreaditsBeenAwarded == false) {
-			int bonusCreaditsAmount = Convert.ToInt16(gameScoreAmount / CoinConversionRate);
+			int bonusCreaditsAmount = Convert.ToInt32(gameScoreAmount / CoinConversionRate);
 			CompleteCoinAmount.text = "+" + bonusCreaditsAmount + " COINS";
 			NUSingleton<NUItemInventory>.Instance.AddBonusCredits(bonusCreaditsAmount);
 			blocker.SetActive(true);
@@ -163,7 +163,7 @@ public class MinigameGUIHepler : MonoBehaviour {
 		if (scoreLabelGO != null) {
 			scoreLabelGO.text = score;
 		}
-		gameScoreAmount = Convert.ToInt16(score);
+		gameScoreAmount = Convert.ToInt32(score);
 	}
 
 	public void MinigameLivesHdlr(string lives) {

@@ -15,6 +15,11 @@ public class PinballScreenScore : MonoBehaviour {
 		NUBroadcastMessenger <string>.AddListener("MinigameLivesUpdate", MinigameLivesHdlr);
 	}
 	
+	void OnDestroy () {
+		NUBroadcastMessenger <string>.RemoveListener("MinigameScoreUpdate", MinigameScoreHdlr);
+		NUBroadcastMessenger <string>.RemoveListener("MinigameLivesUpdate", MinigameLivesHdlr);
+	}
+	
 	public void MinigameScoreHdlr(string score)
 	{
 		scoreLabel.text = score;

@@ -89,6 +89,15 @@ public class ArcadeTests : MinigameSceneTest
         Assert.Empty(Host.exceptions);
     }
 
+    [Fact]
+    public void BrickoutOneOfTwoBallsOutCostsOneLifeAndLeavesTheOther()
+    {
+        GameObject other = null;
+        Play(() => { Brickout(); other = Add(null, "ball2", typeof(Rigidbody), typeof(BoxCollider), typeof(BasePlayer), typeof(Ball)); });
+        Trigger(ball, drain);
+        Assert.Equal((false, true, "2"), (ball.activeSelf, other.activeSelf, f.gui.livesAmountLabelGO.text));
+    }
+
     void Pinball()
     {
         ball = Add(null, "pinball", typeof(Rigidbody), typeof(BoxCollider), typeof(QuaneTro.Pinball));
@@ -136,6 +145,12 @@ public class ArcadeTests : MinigameSceneTest
         }
         Assert.Equal(3, fired);
         Assert.Equal(("BaseResultState", "+30 COINS"), (f.On(), f.gui.CompleteCoinAmount.text));
+        // A restart builds a fresh screen; the old one, gone with its level, hears no more.
+        UILabel old = score;
+        Host.Click(f.endRestart);
+        Host.Step(3);
+        BaseGameManager.addScore(100);
+        Assert.Equal(("300", "100"), (old.text, score.text));
         Assert.Empty(Host.exceptions);
     }
 

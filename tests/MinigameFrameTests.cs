@@ -161,16 +161,16 @@ public class MinigameFrameTests : MinigameSceneTest
     public void GameOverPaysTheScoreAsBonusCoinsOnce()
     {
         Play();
-        BaseGameManager.addScore(250);
+        BaseGameManager.addScore(400000);
         BaseGameManager.gameOver(false);
         Assert.Equal("BaseResultState", f.On());
         Assert.True(f.end.activeSelf && f.blocker.activeSelf);
         Assert.False(f.pauseBtn.activeSelf);
-        Assert.Equal("+25 COINS", f.gui.CompleteCoinAmount.text);
-        Assert.Equal(25, NUItemInventory.Instance.GetBonusCreditAmount());
+        Assert.Equal("+40000 COINS", f.gui.CompleteCoinAmount.text);
+        Assert.Equal(40000, NUItemInventory.Instance.GetBonusCreditAmount());
         Assert.Contains(Host.log, l => l.EndsWith("plays GameOver"));
         NUBroadcastMessenger<string>.Broadcast("MinigameEvent", "LevelFinished");
-        Assert.Equal(25, NUItemInventory.Instance.GetBonusCreditAmount());
+        Assert.Equal(40000, NUItemInventory.Instance.GetBonusCreditAmount());
         // No pause once the game is over; the end screen's restart works.
         Host.PressKey(KeyCode.Escape);
         Host.Step();
@@ -201,9 +201,11 @@ public class MinigameFrameTests : MinigameSceneTest
         Assert.Equal(0.8f, go.audio.volume, 3);
 
         var q = go.AddComponent<SoundQueue>();
+        // At pitch 2 a one-second clip is over in half a second.
+        go.audio.pitch = 2f;
         q.playSoundInQueue(new AudioClip { name = "ready", length = 1f }, false);
         q.playSoundInQueue(new AudioClip { name = "go", length = 1f }, false);
-        Host.Run(0.95f);
+        Host.Run(0.45f);
         Assert.Equal("ready", go.audio.clip.name);
         Host.Run(0.1f);
         Assert.Equal("go", go.audio.clip.name);

@@ -161,6 +161,14 @@ public class MinigameTests : GameTest
         Host.Run(1);
         Assert.Equal(2, called.Count);
         AssertFacing(tile, 180);
+
+        // A flip cut short by an unflip is not reported: only the unflip calls back.
+        tile.Flip(t => called.Add(null));
+        Host.Step(3);
+        tile.Unflip(t => called.Add(t));
+        Host.Run(1);
+        Assert.Equal(new[] { tile, tile, tile }, called);
+        AssertFacing(tile, 180);
         Assert.Empty(Host.exceptions);
     }
 

@@ -39,11 +39,13 @@ namespace QuaneTro
 
 		public void onPlayerOutOfBounds(BasePlayer bp, string id)
 		{
+			if( bp.gameObject == gameObject)
+			{
 				// Deactivating first also unsubscribes this ball before the death is reported.
 				setInUse(false);
 
 				BaseGameManager.playerDie();
-
+			}
 		}
 
 		public override void Awake()

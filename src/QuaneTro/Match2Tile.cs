@@ -192,7 +192,7 @@ namespace QuaneTro
 					progress += Time.deltaTime*speed;
 				}
 				transform.rotation = Quaternion.AngleAxis(m_animating ? end : angle, Vector3.up);
-				if (callback != null)
+				if (callback != null && m_animating)
 				{
 					callback(this);
 				}

@@ -36,9 +36,9 @@ namespace QuaneTro
 				{
 					this.audio.clip = ac;
 					this.audio.Play();
-					// The next clip waits length times pitch, for example 2s at pitch 1.0 waits
-					// 2s.
-					m_waitTime = ac.length * this.audio.pitch;
+					// The next clip waits length divided by pitch, for example 2s at pitch 2.0 waits
+					// 1s.
+					m_waitTime = ac.length / this.audio.pitch;
 				}
 				if(audioQueue != null) { audioQueue.Dequeue(); }
 			}
