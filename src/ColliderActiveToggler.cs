@@ -34,7 +34,7 @@ public class ColliderActiveToggler : MonoBehaviour
 		// removed meanwhile.
 		GameObject aQuestObj = GameObject.Find (GameObjectName);
 		if (aQuestObj != null) {
-			var collider = aQuestObj.GetComponent<Collider> ();
+			var collider = aQuestObj.GetComponent<CapsuleCollider> ();
 			if (collider != null) {
 				collider.enabled = colliderState;
 			}

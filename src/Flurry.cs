@@ -50,8 +50,10 @@ public class Flurry : NUSingletonMonoBehaviour<Flurry> {
 			#endif
 
 			#if UNITY_ANDROID
-			AndroidJavaClass flurry = new AndroidJavaClass("com.flurry.android.FlurryAgent");
-			flurry.CallStatic("logEvent", event_name);
+			using (var flurry = new AndroidJavaClass("com.flurry.android.FlurryAgent"))
+			{
+					flurry.CallStatic("logEvent", event_name);
+			}
 			#endif
 	}
 

@@ -21,6 +21,8 @@ public class MPBCameraFlashScript : MonoBehaviour {
 	
 	void ScreenCaptureHDLR(string action)
 	{
+		// A flash still running is stopped, so the new one lasts its full second.
+		StopAllCoroutines();
 		StartCoroutine(RunFlash());
 	}
 	
@@ -29,8 +31,6 @@ public class MPBCameraFlashScript : MonoBehaviour {
 		flashObject.SetActive (true);
 		yield return new WaitForSeconds (1);
 		flashObject.SetActive (false);
-		// Stops every coroutine on this component, including flashes started later.
-		StopAllCoroutines();
 	}	
 	
 	// Update is called once per frame

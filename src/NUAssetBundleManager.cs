@@ -47,9 +47,12 @@ public class NUAssetBundleManager : NUSingleton<NUAssetBundleManager> {
 					throw new Exception("WWW download:" + www.error);
 				}
 
-				AssetBundleRef abRef = new AssetBundleRef (url);
-				abRef.assetBundle = www.assetBundle;
-				dictAssetBundleRefs.Add (keyName, abRef);
+				// Another download of the same URL may have finished while this one waited.
+				if (!dictAssetBundleRefs.ContainsKey (keyName)) {
+					AssetBundleRef abRef = new AssetBundleRef (url);
+					abRef.assetBundle = www.assetBundle;
+					dictAssetBundleRefs.Add (keyName, abRef);
+				}
 
 				Debug.Log ("Downloaded");
 			} // memory is freed from the web stream (www.Dispose() gets called implicitly)

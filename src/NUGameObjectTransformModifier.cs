@@ -25,8 +25,8 @@ public class NUGameObjectTransformModifier : MonoBehaviour
 		
 		if(o!= null)
 		{
-			//move it over.
-			originalParentName = o.transform.parent.name;
+			//move it over. An object at the scene root has no parent name: "" marks it for the root.
+			originalParentName = o.transform.parent != null ? o.transform.parent.name : "";
 			
 			originalPositions = o.transform.localPosition;
 			originalRotation = o.transform.localRotation;
@@ -57,12 +57,13 @@ public class NUGameObjectTransformModifier : MonoBehaviour
 	
 	void OnDestroy()
 	{
-		// The object is restored only if an object with the saved parent name still exists.
+		// The object is restored only if an object with the saved parent name still exists, or to
+		// the scene root if it came from there.
 		GameObject original = GameObject.Find(originalParentName);
 		
-		if(original != null)
+		if(original != null || originalParentName == "")
 		{
-			o.transform.parent = original.transform;
+			o.transform.parent = original != null ? original.transform : null;
 			o.transform.localPosition = originalPositions;
 			o.transform.localRotation = originalRotation;
 			o.transform.localScale = originalScale;

@@ -14,10 +14,8 @@ public class NUScreenCaptureTools : MonoBehaviour
 	
 	private void ScreenCaptureHDLR(string action)
 	{
-		// The action argument is unused. The name joins month, minute and second without
-		// separators: month 3, minute 5, second 12 gives 3512, and so does month 3, minute 51,
-		// second 2.
-		Application.CaptureScreenshot("../../../../DCIM/Camera/BrainlingPhoto_"+ DateTime.Now.Month + DateTime.Now.Minute +DateTime.Now.Second+".png");
+		// The action argument is unused. The name holds the full date and time to the second.
+		Application.CaptureScreenshot("../../../../DCIM/Camera/BrainlingPhoto_"+ DateTime.Now.ToString("yyyyMMdd_HHmmss")+".png");
 	}
 	
 	private void CaptureCameraTo(Camera cam)
@@ -81,6 +79,7 @@ public class NUScreenCaptureTools : MonoBehaviour
 	    screenshot.ReadPixels(new Rect(0,0,resWidth,resHeight), 0,0, false);
 	    screenshot.Apply ();
 	    RenderTexture.active = null;
+	    Destroy(rt);
 	    return screenshot;
 	  }
 	

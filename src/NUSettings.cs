@@ -67,15 +67,15 @@ public class NUSettings : NUSingleton<NUSettings> {
                 string path = Application.persistentDataPath + "/" + fileName;                  //get the path
                 string content = null;
 
-                // Only a missing file falls back to the bundled "AppSettings" resource. An
-                // existing file's text is used as read.
+                // A missing file, or one whose text does not read as a JSON object (empty or cut
+                // short by an interrupted save), falls back to the bundled "AppSettings" resource.
                 if (File.Exists(path))
                 {
                     content = File.ReadAllText(path);
                 }
 
                 //If no content or file exists, try and grab from resources
-                if (content == null)
+                if (!(Json.Deserialize (content) is Dictionary<string, object>))
                 {
                     TextAsset res = Resources.Load("AppSettings") as TextAsset;
                     content = res.text;

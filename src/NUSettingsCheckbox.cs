@@ -29,6 +29,10 @@ public class NUSettingsCheckbox : MonoBehaviour
         {
             on_off = NUSingletonMonoBehaviour<NUSoundManager>.Instance.sfxMute;
         }
+        else
+        {
+            on_off = false;
+        }
 
     
         // A muted flag shows the X and stores false.

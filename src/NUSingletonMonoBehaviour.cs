@@ -33,14 +33,15 @@ public class NUSingletonMonoBehaviour< T > : MonoBehaviour
 
 	/// <summary>
 	/// Marks the object persistent before checking, so the kept instance survives scene loads;
-	/// later duplicates are destroyed.
+	/// later duplicates are destroyed, but not the one Instance already holds if it was read before
+	/// this Awake.
 	/// </summary>
 	public virtual void Awake()  
 	{  
 		DontDestroyOnLoad(gameObject);  
 		if(_instance == null) {  
 			_instance = this as T;  
-		}else {  
+		}else if(_instance != this) {  
 			// only one instance so destory any others  
 			Destroy(gameObject);  
 		}  

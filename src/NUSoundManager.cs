@@ -141,6 +141,7 @@ public class NUSoundManager : NUSingletonMonoBehaviour<NUSoundManager> {
             if (info.path == soundPath)
             {
                 info.source.Stop();
+                Destroy(info.source);
                 // The break follows the Remove at once, so the loop never steps a list that has
                 // changed.
                 m_loopChannels.Remove(info);

@@ -88,7 +88,15 @@ public class BootTests : GameTest
     public void SoundTakesAFreeChannelOrTheOldestAndMutes()
     {
         NUSoundManager sound = null;
-        Host.Place(() => sound = new GameObject("Sound").AddComponent<NUSoundManager>());
+        Host.Place(() =>
+        {
+            // A volume setter that wakes first reads the sound manager before its own Awake.
+            new GameObject("jingle", typeof(AudioSource), typeof(QuaneTro.AudioVolume));
+            sound = new GameObject("Sound").AddComponent<NUSoundManager>();
+        });
+        Host.Step();
+        Assert.True(sound != null);
+        Assert.Same(sound, NUSingletonMonoBehaviour<NUSoundManager>.Instance);
         var channels = sound.GetComponents<AudioSource>().Where(s => s != sound.music).ToArray();
         for (int i = 0; i < channels.Length; i++) { sound.Play("Audio/sfx" + i); Host.Step(); }
         Assert.All(channels, c => Assert.True(c.isPlaying));
@@ -103,5 +111,9 @@ public class BootTests : GameTest
         Assert.False(channels[0].mute);
         NUBroadcastMessenger<string, bool>.Broadcast("MuteSound", "sfx", true);
         Assert.All(channels, c => Assert.True(c.mute));
+
+        int sources = sound.GetComponents<AudioSource>().Length;
+        for (int i = 0; i < 2; i++) { sound.StartLoop("Audio/engine"); sound.StopLoop("Audio/engine"); Host.Step(); }
+        Assert.Equal(sources, sound.GetComponents<AudioSource>().Length);
     }
 }

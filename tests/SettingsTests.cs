@@ -38,6 +38,11 @@ public class SettingsTests : GameTest
         var back = new NUSettings();
         back.LoadSettingsFromPersistanStore("AppSettings.json");
         Assert.Equal(("True", "fr", "False"), (back.GetSettingsById("musicMute"), back.GetSettingsById("language"), back.GetSettingsById("sfxMute")));
+
+        // A save cut short leaves part of the file: the bundled settings are read instead.
+        File.WriteAllText(Path.Combine(Host.persistentDataPath, "AppSettings.json"), "{\"Settings\":{\"musicMute\":\"Tr");
+        back.LoadSettingsFromPersistanStore("AppSettings.json");
+        Assert.Equal("False", back.GetSettingsById("musicMute"));
     }
 
     static GameObject Switch(string channel)
@@ -58,16 +63,18 @@ public class SettingsTests : GameTest
     public void SoundSwitchesShowTheirChannelAndClicksMuteOrUnmuteIt()
     {
         NUSoundManager sound = null;
-        GameObject music = null, sfx = null;
+        GameObject music = null, sfx = null, other = null;
         Host.Place(() =>
         {
             sound = new GameObject("sound").AddComponent<NUSoundManager>();
             sound.sfxMute = true;
             music = Switch("music");
             sfx = Switch("sfx");
+            other = Switch("vibrate");
         });
         Host.Step();
         Assert.Equal((false, true), Icons(music));
+        Assert.Equal((false, true), Icons(other));
         Assert.Equal((true, false), Icons(sfx));
         AudioSource[] channels = sound.GetComponents<AudioSource>().Where(a => a != sound.music).ToArray();
         Assert.Equal(8, channels.Length);
@@ -133,11 +140,15 @@ public class SettingsTests : GameTest
 
         Host.Click(button);
         string shot = Assert.Single(Directory.GetFiles(camera));
-        Assert.StartsWith("BrainlingPhoto_", Path.GetFileName(shot));
+        // The name holds the date and time to the second, so photos of other hours or days are kept.
+        var taken = System.DateTime.ParseExact(Path.GetFileName(shot), "'BrainlingPhoto_'yyyyMMdd_HHmmss'.png'", null);
+        Assert.InRange((System.DateTime.Now - taken).TotalSeconds, 0, 60);
         Assert.Equal((Screen.width, Screen.height), PngSize(File.ReadAllBytes(shot)));
         Assert.Equal(1, NUAchievementDatabase.Instance.achievementEventsList["brainling_photo_taken"]);
         Assert.Contains("brainling_photo_taken", Saved(Host.persistentDataPath, "AchievementDatabase.json"));
         Assert.True(flash.activeSelf);
+        Host.Run(0.5f);
+        Host.Click(button);
         Host.Run(0.9f);
         Assert.True(flash.activeSelf);
         Host.Run(0.2f);
@@ -172,7 +183,7 @@ public class SettingsTests : GameTest
     [Fact]
     public void TransformModifierAdoptsTheNamedObjectOrItsPlaceholderAndGivesItBack()
     {
-        GameObject room = null, pet = null, holder = null, second = null;
+        GameObject room = null, pet = null, holder = null, second = null, stool = null;
         Transform anchor = null, spot = null;
         GameObject placeholder = Host.SetPrefab("props/placeholder", () => new GameObject("placeholder"));
         Host.Place(() =>
@@ -187,6 +198,10 @@ public class SettingsTests : GameTest
             var m = holder.AddComponent<NUGameObjectTransformModifier>();
             m.name = "brainling";
             m.transform = anchor;
+            stool = new GameObject("stool");
+            var s = holder.AddComponent<NUGameObjectTransformModifier>();
+            s.name = "stool";
+            s.transform = anchor;
             spot = new GameObject("spot").transform;
             second = new GameObject("modifier2");
             var p = second.AddComponent<NUGameObjectTransformModifier>();
@@ -195,7 +210,7 @@ public class SettingsTests : GameTest
             p.placeHolder = placeholder;
         });
         Host.Step();
-        Assert.Equal(anchor, pet.transform.parent);
+        Assert.Equal((anchor, anchor), (pet.transform.parent, stool.transform.parent));
         Assert.Equal((Vector3.zero, Vector3.one), (pet.transform.localPosition, pet.transform.localScale));
         Assert.Equal(1, spot.childCount);
         Transform made = spot.GetChild(0);
@@ -203,7 +218,7 @@ public class SettingsTests : GameTest
 
         Object.Destroy(holder);
         Host.Step();
-        Assert.Equal(room.transform, pet.transform.parent);
+        Assert.Equal((room.transform, null), (pet.transform.parent, stool.transform.parent));
         Assert.Equal((new Vector3(5, 1, 0), new Vector3(2, 2, 2)), (pet.transform.localPosition, pet.transform.localScale));
         Assert.Empty(Host.exceptions);
     }
@@ -261,7 +276,7 @@ public class SettingsTests : GameTest
         CapsuleCollider body = null;
         Host.Place(() =>
         {
-            body = new GameObject("brainling").AddComponent<CapsuleCollider>();
+            body = new GameObject("brainling", typeof(BoxCollider)).AddComponent<CapsuleCollider>();
             toggler = new GameObject("toggler");
             var t = toggler.AddComponent<ColliderActiveToggler>();
             t.GameObjectName = "brainling";
@@ -298,6 +313,12 @@ public class SettingsTests : GameTest
         bundles.Unload(url, true);
         Assert.Null(bundles.getAssetBundle(url));
         Assert.True(room == null);
+
+        runner.StartCoroutine(bundles.downloadAssetBundle(url));
+        runner.StartCoroutine(bundles.downloadAssetBundle(url));
+        Host.Step(2);
+        Assert.Empty(Host.exceptions);
+        Assert.NotNull(bundles.getAssetBundle(url));
 
         runner.StartCoroutine(bundles.downloadAssetBundle(url + "/missing"));
         Host.Step(2);
