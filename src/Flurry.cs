@@ -52,7 +52,7 @@ public class Flurry : NUSingletonMonoBehaviour<Flurry> {
 			#if UNITY_ANDROID
 			using (var flurry = new AndroidJavaClass("com.flurry.android.FlurryAgent"))
 			{
-					flurry.CallStatic("logEvent", event_name);
+				flurry.CallStatic("logEvent", event_name);
 			}
 			#endif
 	}
