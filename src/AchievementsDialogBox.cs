@@ -59,20 +59,19 @@ public class AchievementsDialogBox : MonoBehaviour
     }
     
     /// <summary>
-    /// Runs for any HideDialog broadcast; the burst plays even when this panel is not showing.
+    /// Runs for any HideDialog broadcast; the burst plays only when this panel is showing.
     /// </summary>
     void HideDialog( NUDialogItem item )
     {        
-        GameObject particles = GameObject.Find("particles_coins_burst");
-        ParticleSystem particleSystem = particles.GetComponent<ParticleSystem>();
-        
-        particleSystem.Play();
-        
         _item = item;    
         
         // The active flag stops a second hide from tweening a panel that is already away.
         if( active )
         {
+            GameObject particles = GameObject.Find("particles_coins_burst");
+            ParticleSystem particleSystem = particles.GetComponent<ParticleSystem>();
+            
+            particleSystem.Play();
             
             active = false;
         
@@ -90,14 +89,13 @@ public class AchievementsDialogBox : MonoBehaviour
     /// </summary>
     void HideDialog()
     {
-        GameObject particles = GameObject.Find("particles_coins_burst");
-        ParticleSystem particleSystem = particles.GetComponent<ParticleSystem>();
-        
-        particleSystem.Play();
-        
-        
         if( active )
         {
+            GameObject particles = GameObject.Find("particles_coins_burst");
+            ParticleSystem particleSystem = particles.GetComponent<ParticleSystem>();
+            
+            particleSystem.Play();
+            
             active = false;
         
             TweenParms tp = new TweenParms();

@@ -45,24 +45,22 @@ public class DialogBox : MonoBehaviour
     
     void HideDialog( NUDialogItem item )
     {
-        GameObject particles = GameObject.Find("particles_coins_burst");
-        ParticleSystem particleSystem = particles.GetComponent<ParticleSystem>();
-        
-        particleSystem.Play();
-        
-        // The popup is built from a Resources prefab and destroyed after five seconds whatever its
-        // state.
-        GameObject achieveCoin = (GameObject) GameObject.Instantiate(Resources.Load("ItemHUDStatPopup"));
-        ItemStatFloatScript floatStatScript = achieveCoin.GetComponent<ItemStatFloatScript>();
-        
-        GameObject.Destroy(achieveCoin, 5f);
-        floatStatScript.InitIcon("achievement_coin");
-        floatStatScript.InitLabel("+ 3000");
-        
-        // The coin popup above plays on every HideDialog broadcast, not only when this box was
-        // shown.
+        // The coins burst and popup play only when this box was shown.
         if( active )
         {
+            GameObject particles = GameObject.Find("particles_coins_burst");
+            ParticleSystem particleSystem = particles.GetComponent<ParticleSystem>();
+            
+            particleSystem.Play();
+            
+            // The popup is built from a Resources prefab and destroyed after five seconds whatever
+            // its state.
+            GameObject achieveCoin = (GameObject) GameObject.Instantiate(Resources.Load("ItemHUDStatPopup"));
+            ItemStatFloatScript floatStatScript = achieveCoin.GetComponent<ItemStatFloatScript>();
+            
+            GameObject.Destroy(achieveCoin, 5f);
+            floatStatScript.InitIcon("achievement_coin");
+            floatStatScript.InitLabel("+ 3000");
             
             active = false;
         

@@ -126,9 +126,11 @@ public class MPBDressUpController : MonoBehaviour
                     // The old part name must have at least three underscore fields; the third is
                     // the part id, e.g. "a_b_cap02" gives "cap02".
                     string[] perviousItem = oldClothingType.Split('_');
-                    // Dictionary.Add throws if a socket is previewed twice without RestoreClothing
-                    // clearing LastClothing.
-                    LastClothing.Add(attribute.Key, perviousItem[2]);
+                    // A socket previewed again before RestoreClothing keeps the part saved first.
+                    if (!LastClothing.ContainsKey(attribute.Key))
+                    {
+                        LastClothing.Add(attribute.Key, perviousItem[2]);
+                    }
                     ChangeElement(attribute.Key, attribute.Value, 0, true, null);
                     Transform socketName = GameObject.Find(socketMapper[attribute.Key]).transform;
                     GameObject efx = (GameObject)Instantiate(Resources.Load("item_highlight_stars"));

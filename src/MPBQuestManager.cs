@@ -275,8 +275,8 @@ public class MPBQuestManager : NUSingleton<MPBQuestManager>{
         }
             
         // At most one active quest at a time; also skip recent ids, items above the pet's age, a
-        // sleeping pet, and a shower request when Dirtyness is above 0.3.
-        if(activeQuests.Count >= 1 || HasRecentlyBeenQuested(newQuest.id) || !levelAppropriate || NUSingletonMonoBehaviour<MPBLifecycleManager>.Instance.BrainlingState == "SLEEPING" || (questType == MPBQuest.QType.HEALTH && NUSingletonMonoBehaviour<MPBLifecycleManager>.Instance.Dirtyness > 0.3f))
+        // sleeping pet, and a shower request when Dirtyness is below 0.3.
+        if(activeQuests.Count >= 1 || HasRecentlyBeenQuested(newQuest.id) || !levelAppropriate || NUSingletonMonoBehaviour<MPBLifecycleManager>.Instance.BrainlingState == "SLEEPING" || (questType == MPBQuest.QType.HEALTH && NUSingletonMonoBehaviour<MPBLifecycleManager>.Instance.Dirtyness < 0.3f))
         {
             newQuest = null;
             return;
@@ -300,8 +300,7 @@ public class MPBQuestManager : NUSingleton<MPBQuestManager>{
     }
     
     /// <summary>
-    /// Dereferences quest.questItem, so a quest without an item in the list throws here before
-    /// later quests are checked.
+    /// Completes the active quest that asked for this item; quests without an item are passed over.
     /// </summary>
     public void HandleQuestItemActionListener(NUItem item)
     {
@@ -309,9 +308,9 @@ public class MPBQuestManager : NUSingleton<MPBQuestManager>{
         foreach(MPBQuest quest in activeQuests)
         {
             // Remove inside the foreach is valid only because of the break that follows.
-            if(quest.questItem.id == item.id)
+            if(quest.questItem != null && quest.questItem.id == item.id)
             {
-                NUBroadcastMessenger<NUItem>.Broadcast("QuestComplete", quest.rewardItem);
+                NUBroadcastMessenger<NUItem>.Broadcast("QuestComplete", quest.rewardItem, MessengerMode.DONT_REQUIRE_LISTENER);
                 completedQuests.Add(quest.questItem.id);
                 activeQuests.Remove(quest);
                 break;
@@ -329,9 +328,9 @@ public class MPBQuestManager : NUSingleton<MPBQuestManager>{
         
         foreach(MPBQuest quest in activeQuests)
         {
-            if(quest.questItem.id == item.id)
+            if(quest.questItem != null && quest.questItem.id == item.id)
             {
-                NUBroadcastMessenger<NUItem>.Broadcast("QuestCanceled", quest.rewardItem);
+                NUBroadcastMessenger<NUItem>.Broadcast("QuestCanceled", quest.rewardItem, MessengerMode.DONT_REQUIRE_LISTENER);
                 completedQuests.Add(quest.questItem.id);
                 activeQuests.Remove(quest);
                 break;
@@ -501,8 +500,7 @@ public class MPBQuestManager : NUSingleton<MPBQuestManager>{
        
         }
             
-        // Same gates as the random path, except that the HEALTH test here rejects when Dirtyness
-        // is below 0.3.
+        // Same gates as the random path.
         if(activeQuests.Count >= 1 || HasRecentlyBeenQuested(newQuest.id) || !levelAppropriate || NUSingletonMonoBehaviour<MPBLifecycleManager>.Instance.BrainlingState == "SLEEPING" || (questType == MPBQuest.QType.HEALTH && NUSingletonMonoBehaviour<MPBLifecycleManager>.Instance.Dirtyness < 0.3f))
         {
             newQuest = null;

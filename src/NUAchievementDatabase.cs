@@ -264,14 +264,13 @@ public class NUAchievementItem {
 		string jsonRequirements =  (string)dicAchievementItem ["requirements"];
 		Dictionary<string, object> dicRequirementsItem = (Dictionary<string, object>)MiniJSON.Json.Deserialize(jsonRequirements);
 		foreach(KeyValuePair<string, object> entry in dicRequirementsItem) {
-			// ToInt16 throws OverflowException for values outside -32768..32767.
-			item.requirements[entry.Key] = (int)Convert.ToInt16(entry.Value);
+			item.requirements[entry.Key] = Convert.ToInt32(entry.Value);
 		}
 		
 		string jsonRewards =  (string)dicAchievementItem ["rewards"];
 		Dictionary<string, object> dicRewardsItem = (Dictionary<string, object>)MiniJSON.Json.Deserialize(jsonRewards);	
 		foreach(KeyValuePair<string, object> entry in dicRewardsItem) {
-			item.rewards[entry.Key] = (int)Convert.ToInt16(entry.Value);
+			item.rewards[entry.Key] = Convert.ToInt32(entry.Value);
 		}
 		
 		List<object> JSONassets  = (List<object>)dicAchievementItem ["assets"];

@@ -23,6 +23,7 @@ public class NUDialogItem
 		root["id"] = this.id;
 		root["name"] = this.name;
 		root["description"] = this.description;
+		root["iconRef"] = this.iconRef;
 		root["type"] = this.type;
 		
 		List<object> assetsList = new List<object>();
@@ -40,8 +41,8 @@ public class NUDialogItem
 	}
 	
 	/// <summary>
-	/// Expects id, name, description, type and assets all present, because a missing key throws
-	/// from the dictionary indexer.
+	/// Expects id, name, description, iconRef, type and assets all present, because a missing key
+	/// throws from the dictionary indexer.
 	/// </summary>
 	public static NUDialogItem DeserializeFromJSON(string jsonString)
 	{
@@ -51,6 +52,7 @@ public class NUDialogItem
 		item.id = (string) objDict["id"];
 		item.name = (string) objDict["name"];
 		item.description = (string) objDict["description"];
+		item.iconRef = (string) objDict["iconRef"];
 		item.type = (string) objDict["type"];
 		
 		List<object> js = (List<object>) objDict["assets"];

@@ -146,13 +146,18 @@ public class DressUpTests : GameTest
         Boot();
         Wear("lfoot", "default");
         Wear("rfoot", "default");
-        NUBroadcastMessenger<NUItem>.Broadcast("PreviewClothing", NUItemDatabase.Instance.GetItemById("clothing_sneakers"));
+        Wear("hat", "default");
+        // A second hat tried on before the preview closes takes the first one's place.
+        foreach (string id in new[] { "clothing_sneakers", "hat_cap", "hat_fedora" })
+            NUBroadcastMessenger<NUItem>.Broadcast("PreviewClothing", NUItemDatabase.Instance.GetItemById(id));
         Host.Step(2);
         Assert.Contains("rfoot_socket_shoe01", Skin);
-        Assert.Equal("lfoot_socket_default", Kept("lfoot"));
+        Assert.Contains("hat_socket_fedora01", Skin);
+        Assert.Equal(("lfoot_socket_default", "hat_socket_default"), (Kept("lfoot"), Kept("hat")));
         NUBroadcastMessenger.Broadcast("RestoreClothing");
         Host.Step(2);
         Assert.Contains("rfoot_socket_default", Skin);
+        Assert.Contains("hat_socket_default", Skin);
         Wear("lfoot", "shoe01");
         Assert.Equal("lfoot_socket_shoe01", Kept("lfoot"));
         Assert.Empty(Host.exceptions);

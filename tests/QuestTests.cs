@@ -127,10 +127,24 @@ public class QuestTests : PetTest
         MPBQuest q = Quests.Single();
         for (int i = 0; i < 20; i++) Ask(i);
         Assert.Same(q, Quests.Single());
+        pet.Dirtyness = 0.4;
         var asked = Enumerable.Range(0, 80).Select(i => { Quests.Clear(); return Ask(i); }).ToList();
         Assert.Equal(8, asked.Select(x => x.type).Distinct().Count());
         Assert.Contains(asked, x => x.id == "SkeetballMiniGame");
         Quests.Clear();
+        // A clean pet asks for no shower item.
+        pet.Dirtyness = 0.1;
+        Assert.Null(Ask(asked.FindIndex(x => x.type == MPBQuest.QType.HEALTH)));
+        // Using or cancelling by an item passes over a quest that asked for no item.
+        q = Ask(asked.FindIndex(x => x.type == MPBQuest.QType.INTERACTION));
+        NUItem apple = NUItemDatabase.Instance.GetItemById("m2ogZeP2SD");
+        MPBQuestManager.Instance.HandleQuestItemActionListener(apple);
+        MPBQuestManager.Instance.HandleQuestCancelListener(apple);
+        Assert.Same(q, Quests.Single());
+        Quests.Clear();
+        q = Ask(asked.FindIndex(x => x.type == MPBQuest.QType.FOOD));
+        MPBQuestManager.Instance.HandleQuestItemActionListener(q.questItem);
+        Assert.Empty(Quests);
         pet.BrainlingState = "SLEEPING";
         for (int i = 0; i < 20; i++) Assert.Null(Ask(i));
         pet.BrainlingState = "IDLE";

@@ -55,6 +55,18 @@ public class SocialTests : GameTest
     }
 
     [Fact]
+    public void ASavedAchievementAskingForMoreThan32767CoinsLoadsAndIsAwarded()
+    {
+        string item = MiniJSON.Json.Serialize(new Dictionary<string, object> { { "id", "15" }, { "name", "Big Spender" }, { "description", "" },
+            { "requirements", "{\"coins_spent\":50000}" }, { "rewards", "{\"reward_coins\":40000}" }, { "assets", null } });
+        System.IO.File.WriteAllText(System.IO.Path.Combine(dataDir, "AchievementDatabase.json"), MiniJSON.Json.Serialize(new Dictionary<string, object> {
+            { "Achievements", new List<object> { item } }, { "AwardedAchievements", null }, { "AchievementsEvents", null } }));
+        NUAchievementDatabase.Instance.LogAchivementEvent("coins_spent", 50000);
+        Assert.Equal(new[] { "15" }, NUAchievementDatabase.Instance.awardedAchievements);
+        Assert.Equal(40000, NUAchievementDatabase.Instance.achievements[0].rewards["reward_coins"]);
+    }
+
+    [Fact]
     public void DialogsSlideInWithTheirTextATapOnTheBlockerHidesThemAndTheAchievementBoxClosesItself()
     {
         Host.SetPrefab("ItemHUDStatPopup", () => {
@@ -109,8 +121,12 @@ public class SocialTests : GameTest
         Host.Run(3.5f);
         Assert.Equal((800f, -800f), heights());
 
-        // The tester's blank dialog brings up the blocker only.
+        // A tap on the blocker with no dialog shown: no coins burst, no reward popup.
+        ParticleSystem burst = Find<ParticleSystem>("particles_coins_burst");
+        burst.Stop();
         Host.Click(blocker.gameObject);
+        Assert.False(burst.isPlaying || GameObject.Find("ItemHUDStatPopup(Clone)") != null);
+        // The tester's blank dialog brings up the blocker only.
         Host.Click(GameObject.Find("dialog_tester"));
         Host.Run(1.1f);
         Assert.True(blocker.enabled);
@@ -123,12 +139,13 @@ public class SocialTests : GameTest
     {
         NUDialogManager dialogs = NUDialogManager.Instance;
         dialogs.AddDialogItem(new NUDialogItem { id = "hello", name = "Hello", description = "Welcome back!", type = "general" });
-        dialogs.AddDialogItem(new NUDialogItem { id = "graduate", name = "Graduate", description = "Finish the tutorial.", type = "achievement" });
+        dialogs.AddDialogItem(new NUDialogItem { id = "graduate", name = "Graduate", description = "Finish the tutorial.", type = "achievement", iconRef = "achievements/icons/achievement_21" });
         dialogs.SaveAchievementsDatabase();
         dialogs.dialogItems.Clear();
 
         dialogs.LoadAchievementsDatabaseFromPersistanStore("DialogBoxes.json");
-        Assert.Equal(("Welcome back!", "achievement"), (dialogs.GetDialogItemById("hello").description, dialogs.GetDialogItemById("graduate").type));
+        NUDialogItem graduate = dialogs.GetDialogItemById("graduate");
+        Assert.Equal(("Welcome back!", "achievement", "achievements/icons/achievement_21"), (dialogs.GetDialogItemById("hello").description, graduate.type, graduate.iconRef));
         dialogs.dialogItems.Clear();
         // No saved file of this name: the bundled list, which holds no dialogs.
         dialogs.LoadAchievementsDatabaseFromPersistanStore("NeverSaved.json");
