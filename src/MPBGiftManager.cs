@@ -103,12 +103,12 @@ public class MPBGiftManager : NUSingletonMonoBehaviour<MPBGiftManager>
     }
 
     /// <summary>
-    /// Loops until the count equals quantity; if too few distinct gifts can be found, it never
+    /// Loops until the count reaches quantity; if too few distinct gifts can be found, it never
     /// ends. maxAge is unused, the age comes from the lifecycle manager.
     /// </summary>
     public void GenerateGifts( int quantity, int maxAge )
     {
-        while (generatedGifts.Count != quantity)
+        while (generatedGifts.Count < quantity)
         {
             // Choose random category                    
             MPBQuest.QType randomCat = (MPBQuest.QType)UnityEngine.Random.Range(0, 4);
