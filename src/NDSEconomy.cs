@@ -45,8 +45,8 @@ public class NDSEconomy : NUSingleton<NDSEconomy> {
 	}
 
 	public void ProcessVirtualProducts(){
-		// The list is emptied at once but refilled later by the async callback, so readers see an
-		// empty or partly filled list until it finishes.
+		// The list is emptied at once and replaced later by the async callback, so readers see an
+		// empty list until it finishes.
 		virtualProducts.Clear();
 		// The OR of the two queries keeps rows that are either out of development or published. A
 		// row that is both in development and unpublished is left out.
@@ -54,10 +54,15 @@ public class NDSEconomy : NUSingleton<NDSEconomy> {
 		ParseQuery<ParseObject> query2   = ParseObject.GetQuery("VEProducts").WhereEqualTo ("Published", true);
 		ParseQuery<ParseObject> newquery = ParseObject.GetQuery("VEProducts").Or(new[] { query2, query });
 
-			// ContinueWith runs on a worker thread. Adding to the list there is not synchronized
-			// with readers on the main thread, and a failed query throws on t.Result.
+			// ContinueWith runs on a worker thread: it fills a list of its own and then puts it in
+			// place whole, so readers on the main thread never see it half filled.
 			newquery.FindAsync ().ContinueWith (t => {
+				if(t.IsFaulted){
+					Debug.LogError ("Virtual products query failed: " + t.Exception);
+					return;
+				}
 				IEnumerable<ParseObject> results   = t.Result;
+				List<NDSVirtualProduct> products = new List<NDSVirtualProduct>();
 				
 				foreach (ParseObject i in results) {
 					NDSVirtualProduct product = new NDSVirtualProduct();
@@ -76,20 +81,26 @@ public class NDSEconomy : NUSingleton<NDSEconomy> {
 					product.published = (bool)i["Published"];
 					product.sale = (bool)i["Sale"];
 												
-					virtualProducts.Add (product);				
+					products.Add (product);				
 				}			
+				virtualProducts = products;
 			});
 	}
 
 	public void ProcessRealProducts(){
-		// Same clear-then-async-refill pattern as the virtual products.
+		// Same clear-then-async-replace pattern as the virtual products.
 		realProducts.Clear();
 		var query   	 = ParseObject.GetQuery("REProducts").WhereEqualTo ("Development", false);
 		ParseQuery<ParseObject> query2   = ParseObject.GetQuery("REProducts").WhereEqualTo ("Published", true);
 		ParseQuery<ParseObject> newquery = ParseObject.GetQuery("REProducts").Or(new[] { query2, query});
 
 		newquery.FindAsync ().ContinueWith (t => {
+			if(t.IsFaulted){
+				Debug.LogError ("Real products query failed: " + t.Exception);
+				return;
+			}
 			IEnumerable<ParseObject> results   = t.Result;
+			List<NDSRealProduct> products = new List<NDSRealProduct>();
 			
 			foreach (ParseObject i in results) {
 				NDSRealProduct product = new NDSRealProduct();
@@ -98,9 +109,9 @@ public class NDSEconomy : NUSingleton<NDSEconomy> {
 				product.description = (string)i["Description"];
 				product.category = (string)i["Category"];
 				product.type =(string)i["Type"];
-				// CAmount is read only when the row has a Consumable key; otherwise currencyAmount
-				// stays 0.
-				if(i.ContainsKey("Consumable") && (object)i["CAmount"] != null){
+				// CAmount is read only when the row has a Consumable key and a CAmount key; otherwise
+				// currencyAmount stays 0.
+				if(i.ContainsKey("Consumable") && i.ContainsKey("CAmount") && (object)i["CAmount"] != null){
 					product.currencyAmount = System.Convert.ToInt32((long)i["CAmount"]);
 				}
 				
@@ -111,8 +122,9 @@ public class NDSEconomy : NUSingleton<NDSEconomy> {
 					product.consumable = (bool)i["Consumable"];
 				}
 							
-				realProducts.Add (product);				
+				products.Add (product);				
 			}			
+			realProducts = products;
 		});
 	}
 }

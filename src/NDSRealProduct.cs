@@ -35,9 +35,8 @@ public class NDSRealProduct {
 		realProd.category = (string)dict["Category"];
 		realProd.type = (string)dict["Type"];
 		
-		// A Consumable key with no CAmount key throws here, because the indexer is read before the
-		// null check.
-		if(dict.ContainsKey("Consumable") && dict["CAmount"] != null){
+		// CAmount is read only when the row has a Consumable key and a CAmount key.
+		if(dict.ContainsKey("Consumable") && dict.ContainsKey("CAmount") && dict["CAmount"] != null){
 			realProd.currencyAmount = System.Convert.ToInt32((long)dict["CAmount"]);
 		}
 		

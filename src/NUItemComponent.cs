@@ -71,9 +71,9 @@ public class NUItemComponent : MonoBehaviour {
 	private void OnBuyClick(GameObject go)
 	{
         // Read after the purchase has been counted elsewhere, so a permanent item owned once
-        // removes its buy button.
+        // removes its buy button, and an unowned item whose buy failed keeps its status icon.
         int currentInventory = gm.inventory.GetItemAmount (item);
-		if(!icon_purple.gameObject.activeSelf){
+		if(!icon_purple.gameObject.activeSelf && currentInventory > 0){
 			icon_green.gameObject.SetActive (false);
 			icon_purple.gameObject.SetActive (true);
 			age_lock.gameObject.SetActive (false);
@@ -181,7 +181,7 @@ public class NUItemComponent : MonoBehaviour {
 		
 		int currentInventory = gm.inventory.GetItemAmount (item);
 		// Owned permanent items lose the buy button; owned consumables show the purple count;
-		// unowned items show green.
+		// unowned items show green unless age-locked.
 		if (currentInventory > 0)
 		{
 			if(item.ItemHasTag("permanent")){
@@ -193,7 +193,7 @@ public class NUItemComponent : MonoBehaviour {
 
 				item_count.text = currentInventory+"";
 			}
-		} else {
+		} else if (!age_lock.gameObject.activeSelf) {
 			icon_green.gameObject.SetActive (true);
 		}
 

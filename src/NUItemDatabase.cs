@@ -82,9 +82,7 @@ public class NUItemDatabase : NUSingleton<NUItemDatabase>
 		Debug.Log ("---------------------------");
 		Debug.Log ("--- CATEGORY:ACCESSORIES---");
 		Debug.Log ("---------------------------");
-		// Category match is case-sensitive, so "Accessories" does not find items filed under
-		// "accessories".
-		foreach (NUItem item in GetItemsByCategory("Accessories"))
+		foreach (NUItem item in GetItemsByCategory("accessories"))
 		{
 			Debug.Log ("-- Item Name "+item.name);
 		}

@@ -211,8 +211,7 @@ using System;
 		SaveInventory();
 	}
 	public void SubractCredits( int credits){
-		// Subtracts from the spent total, so it goes negative as coins are spent.
-		_totalCreditsSpent -= credits;
+		_totalCreditsSpent += credits;
 		this._credits -=credits;
 		SaveInventory();
 	}
@@ -332,9 +331,8 @@ using System;
 		List<NUItem> equips_r = new List<NUItem>();
 		// This is not the order you fill in the order that it was configured in the item database
 		foreach(NUInventorySlot item in equipmentSlots) {
-			// The dictionary indexer throws if this slot was never equipped or cleared, since only
-			// assigned slots have keys.
-			NUItem i = equipedItems[item];
+			// A slot that was never equipped has no key and reads as empty.
+			NUItem i = equipedItems.ContainsKey(item) ? equipedItems[item] : null;
 			if(i != null){
 				equips_r.Add(i);
 			}
@@ -348,7 +346,7 @@ using System;
 		// This is not the order you fill in the order that it was configured in the item database
 		foreach(NUInventorySlot item in equipmentSlots) {
 			if(item.category == id){
-			NUItem i = equipedItems[item];
+			NUItem i = equipedItems.ContainsKey(item) ? equipedItems[item] : null;
 			if(i != null){
 					equips_r.Add(i);
 				}
@@ -368,7 +366,7 @@ using System;
 	public NUItem GetEquippedItemBySocket(string id){
 		foreach(NUInventorySlot item in equipmentSlots) {
 			if(item.socket == id){
-				NUItem i = equipedItems[item];
+				NUItem i = equipedItems.ContainsKey(item) ? equipedItems[item] : null;
 				if(i != null){
 					return i;
 				}
@@ -418,7 +416,8 @@ using System;
 			items.Add(item);
 			itemCounts.Add(item,1);
 		}
-		// Every add is reported as a purchase, including test data and duplicates.
+		// Every add is counted and reported as a purchase, including test data and duplicates.
+		_totalNumberOfItemsPurchased++;
 		NUBroadcastMessenger<string,string>.Broadcast("AnalyticsEvent", "Item Purchased", item.name,MessengerMode.DONT_REQUIRE_LISTENER );
 		SaveInventory();
 	}
@@ -437,8 +436,7 @@ using System;
 	
 
 	public void AddToConsumptionList(string id, int amount){
-		// Overwrites instead of summing: consuming 2 then 3 of one id leaves 3 recorded.
-		consumedItems[id] = amount;
+		consumedItems[id] = (consumedItems.ContainsKey(id) ? consumedItems[id] : 0) + amount;
 	}
 	
 	public bool ConsumeItem(NUItem item, int amount){

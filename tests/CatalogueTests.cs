@@ -16,6 +16,7 @@ public class CatalogueTests : GameTest
         Assert.All(db.GetItemsByTag("dressingroom"), i => Assert.Contains("dressingroom", i.tags));
         Assert.Contains(db.GetItemsByCategoryAndTag("clothing", "dressingroom"), i => i.id == "bwX6mGtkGs");
         Assert.Empty(db.GetItemsByCategoryAndTag("food", "dressingroom"));
+        Assert.Contains("-- Item Name Rubber Duck", Host.log);  // the constructor's accessories listing
         // Sorted by orderID, then the dearer first.
         for (int i = 1; i < db.items.Count; i++)
             Assert.True(db.items[i - 1].orderID < db.items[i].orderID
@@ -47,6 +48,8 @@ public class CatalogueTests : GameTest
         inv.SubractCredits(30);
         inv.AddItem(apple);
         inv.AddItem(apple);
+        inv.AddItem(apple);
+        Assert.True(inv.ConsumeItem(apple, 1));
         Assert.True(inv.ConsumeItem(apple, 1));
         Assert.False(inv.ConsumeItem(apple, 5));
         Assert.Equal(70, inv.GetNumberOfCredits());
@@ -60,8 +63,33 @@ public class CatalogueTests : GameTest
         again.LoadInventoryFromPersistanStore("PlayerInventory.json");
         Assert.Equal(70, again.GetNumberOfCredits());
         Assert.Equal(1, again.GetItemAmount(again.GetItemById("m2ogZeP2SD")));
+        Assert.Equal(new[] { 100, 30, 3 }, new[] { again.GetTotalNumberOfCreditsEarned(), again.GetTotalNumberOfCreditsSpent(), again.GetTotalNumberOfItemsPurchased() });
+        var saved = (Dictionary<string, object>)MiniJSON.Json.Deserialize(Saved(dataDir, "PlayerInventory.json"));
+        Assert.Equal(2L, ((Dictionary<string, object>)MiniJSON.Json.Deserialize((string)saved["ConsumedItems"]))["m2ogZeP2SD"]);
         inv.RemoveItem(apple);
         Assert.Null(inv.GetItemById("m2ogZeP2SD"));
+    }
+
+    [Fact]
+    public void EquipmentSlotsNeverEquippedReadEmpty()
+    {
+        var inv = NUItemInventory.Instance;
+        inv.equipmentSlots.Add(new NUInventorySlot { category = "accessories", id = "LeftArm", socket = "l_arm" });
+        inv.equipmentSlots.Add(new NUInventorySlot { category = "accessories", id = "RightArm", socket = "r_arm" });
+        NUItem duck = NUItemDatabase.Instance.GetItemById("health_duck");
+        Assert.True(inv.EquipItemBySocket(duck, "r_arm"));
+        Assert.Equal(new[] { duck }, inv.GetEquippedItems());
+        Assert.Equal(new[] { duck }, inv.GetEquippedItemsByCagetory("accessories"));
+        Assert.Null(inv.GetEquippedItemBySocket("l_arm"));
+    }
+
+    [Fact]
+    public void RealProductWithoutCoinAmountReadsAsZero()
+    {
+        var row = new Dictionary<string, object> { { "ProductId", "bed" }, { "Name", "Pet Bed" }, { "Description", "" },
+            { "Category", "" }, { "Type", "" }, { "Consumable", false }, { "Development", false }, { "Published", true } };
+        NDSRealProduct product = NDSRealProduct.DeserializeFromJSON(row);
+        Assert.Equal(("bed", 0, false), (product.id, product.currencyAmount, product.consumable));
     }
 
     [Fact]

@@ -158,7 +158,7 @@ public class StoreTests : GameTest
         Transform pizza = Row("Pizza Slice");
         Assert.True(On(pizza, "item_status/age_lock"));
         Assert.Equal("1", Text(pizza, "item_status/age_lock/txt_age"));
-        Assert.False(On(pizza, "btn_buy"));
+        Assert.False(On(pizza, "btn_buy") || On(pizza, "item_status/icon_green"));
         Assert.True(On(Row("Banana"), "item_status/icon_green"));
         Assert.Equal("8", Text(Row("Banana"), "cost"));
         Assert.Equal("+5%", Text(Row("Birthday Cupcake"), "percent"));
@@ -188,6 +188,7 @@ public class StoreTests : GameTest
         Assert.Equal(0, inv.GetNumberOfCredits());
         Assert.Null(inv.GetItemById("hat_chef"));
         Assert.Equal(0.25f, Row("Chef Hat").Find("btn_buy").GetComponent<UISprite>().alpha);
+        Assert.True(On(Row("Chef Hat"), "item_status/icon_green") && !On(Row("Chef Hat"), "item_status/icon_purple"));
         Assert.Equal(150, achievements.achievementEventsList["coins_spent"]);
         Assert.Empty(Host.exceptions);
     }
