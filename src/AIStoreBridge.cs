@@ -28,6 +28,15 @@ public class AIStoreBridge : MonoBehaviour {
     Unibiller.Initialise();
   }
 
+  void OnDestroy () {
+    Unibiller.onBillerReady -= onBillerReady;
+    Unibiller.onTransactionsRestored -= onTransactionsRestored;
+    Unibiller.onPurchaseCancelled -= onCancelled;
+    Unibiller.onPurchaseFailed -= onFailed;
+    Unibiller.onPurchaseCompleteEvent -= onPurchased;
+    NUBroadcastMessenger<string>.RemoveListener ("PurchaseRealProduct", PurchaseItemById);
+  }
+
 public void PurchaseItemById (string id ) 
 {
     // "Started" goes out before Unibill is called, so listeners see it even for purchases that

@@ -241,7 +241,11 @@ public class StoreTests : GameTest
         Assert.False(panel.activeSelf);
         Assert.Equal(new[] { 0, 0 }, new[] { inv.GetNumberOfCredits(), inv.GetTotalNumberOfIAP() });
 
-        // Paid (the test's own call): the economy's amount.
+        // Paid (the test's own call): the economy's amount, once, after a scene reload made a new bridge.
+        UnityEngine.Object.Destroy(GameObject.Find("StoreBridge"));
+        Host.Step();
+        new GameObject("StoreBridge").AddComponent<AIStoreBridge>();
+        Host.Step();
         Host.Click(pile.Find("btn_pack").gameObject);
         Host.CompleteUnibillPurchase("zL9lvgywQ8");
         Host.Step();
