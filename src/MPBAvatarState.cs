@@ -30,15 +30,15 @@ public class MPBAvatarState {
       // Any missing key throws KeyNotFoundException, and JSON that is not an object leaves
       // jsonDict null.
       Dictionary<string, object> jsonDict = Json.Deserialize(jsonString) as Dictionary<string,object>;
-      MPBAvatarState obj =  new MPBAvatarState();
+      MPBAvatarState state =  new MPBAvatarState();
 
-      obj.health = Convert.ToSingle(jsonDict["health"]);
-      obj.hunger = Convert.ToSingle(jsonDict["hunger"]);
-      obj.joy = Convert.ToSingle(jsonDict["joy"]);
-      obj.energy = Convert.ToSingle(jsonDict["energy"]);
-      obj.age = Convert.ToSingle(jsonDict["age"]);
+      state.health = Convert.ToSingle(jsonDict["health"]);
+      state.hunger = Convert.ToSingle(jsonDict["hunger"]);
+      state.joy = Convert.ToSingle(jsonDict["joy"]);
+      state.energy = Convert.ToSingle(jsonDict["energy"]);
+      state.age = Convert.ToSingle(jsonDict["age"]);
 
 
-      return obj;
+      return state;
    }
 }

@@ -43,10 +43,10 @@ public class MPBEmotion {
 
 	public static MPBEmotion DeserializeFromJSON(string jsonString){
 		Dictionary<string,object> jsonDict = Json.Deserialize(jsonString) as Dictionary<string,object>;
-		MPBEmotion obj = new MPBEmotion();
-		obj.name = (string) jsonDict["name"];
-		obj.priority = Convert.ToSingle(jsonDict["priority"]);
-		obj.priorityBiasEvolutionRate = Convert.ToSingle(jsonDict["priorityBiasEvolutionRate"]);
+		MPBEmotion emotion = new MPBEmotion();
+		emotion.name = (string) jsonDict["name"];
+		emotion.priority = Convert.ToSingle(jsonDict["priority"]);
+		emotion.priorityBiasEvolutionRate = Convert.ToSingle(jsonDict["priorityBiasEvolutionRate"]);
 
 		// Each entry must be a string holding an encoded ranger, matching how SerializeToJSON
 		// writes it.
@@ -54,10 +54,10 @@ public class MPBEmotion {
 		if(dims != null){
 			foreach(object s in dims){
 				string str = (string)s;
-				obj.emotionalDims.Add(MPBEmotionRanger.DeserializeFromJSON(str));
+				emotion.emotionalDims.Add(MPBEmotionRanger.DeserializeFromJSON(str));
 			}
 		}
 	
-		return obj;
+		return emotion;
 	}
 }

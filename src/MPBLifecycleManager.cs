@@ -513,20 +513,20 @@ public class MPBLifecycleManager : NUSingletonMonoBehaviour<MPBLifecycleManager>
         int randNum = UnityEngine.Random.Range(1, 4);
         while (emotionList.Count < randNum)
         {
-            int rand8 = UnityEngine.Random.Range(1, 4);
+            int randEmotion = UnityEngine.Random.Range(1, 4);
             bool repeat;
             repeat = false;
             string rString = "error";
             foreach (int i in emotionList)
             {
-                if (i == rand8)
+                if (i == randEmotion)
                 {
                     repeat = true;
                 }
             }
             if (!repeat)
             {
-                switch (rand8)
+                switch (randEmotion)
                 {
                     case 1:
                         rString = "TiredRested";
@@ -569,7 +569,7 @@ public class MPBLifecycleManager : NUSingletonMonoBehaviour<MPBLifecycleManager>
                 // The float Range includes both ends, so weights fall within 0.1..1.0.
                 float randFloat = UnityEngine.Random.Range(0.1f, 1.0f);
                 CurrentEmotionalResponceState.PrioritizedEmotions.Add(rString, randFloat);
-                emotionList.Add(rand8);
+                emotionList.Add(randEmotion);
             }
         }
     }
@@ -824,8 +824,8 @@ public class MPBLifecycleManager : NUSingletonMonoBehaviour<MPBLifecycleManager>
         
             foreach (object emotion in emotions)
             {
-                MPBEmotion y = MPBEmotion.DeserializeFromJSON((string)emotion);
-                m_lEmotions.Add(y);
+                MPBEmotion savedEmotion = MPBEmotion.DeserializeFromJSON((string)emotion);
+                m_lEmotions.Add(savedEmotion);
                 
             }
             String statString = ((string)jsonSaveData["LifecycleStatState"]);

@@ -231,9 +231,9 @@ public class MPBQuestManager : NUSingleton<MPBQuestManager>{
         {
             // The pet's age in years serves both as the lookup level and as the value compared
             // against LvlRequired below.
-            int intBrainMonthsAge = NUSingletonMonoBehaviour<MPBLifecycleManager>.Instance.GetIntAgeInYears();
+            int ageInYears = NUSingletonMonoBehaviour<MPBLifecycleManager>.Instance.GetIntAgeInYears();
        
-            newQuest.questItem = NUSingleton<NUItemDatabase>.Instance.GetRandomItem(intBrainMonthsAge, questTags);
+            newQuest.questItem = NUSingleton<NUItemDatabase>.Instance.GetRandomItem(ageInYears, questTags);
             if(newQuest.questItem != null)
             {
                 foreach(NUItemStat stat in newQuest.questItem.stats)
