@@ -241,14 +241,14 @@ public class BrainlingCharacterManager : MonoBehaviour, IRoomSwitch {
 			
 			// The first MoveNext seeds the search with the first entry. A later entry replaces it
 			// only if its value is strictly higher, so on a tie the earlier entry wins.
-			var fl = avatar_emotions.PrioritizedEmotions.GetEnumerator(); 
+			var entries = avatar_emotions.PrioritizedEmotions.GetEnumerator(); 
 	
-			fl.MoveNext();
+			entries.MoveNext();
 	
-			var mostDominantEmotion = fl.Current;
-            while (fl.MoveNext())
+			var mostDominantEmotion = entries.Current;
+            while (entries.MoveNext())
             {
-                var current = fl.Current;
+                var current = entries.Current;
                 if (current.Value > mostDominantEmotion.Value)
                 {
                     mostDominantEmotion = current;

@@ -551,34 +551,34 @@ public class BrainlingPageHUDManager : MonoBehaviour, IRoomSwitch
 		return current_dominant_emotion;
 	}
 	
-	void TweenVitalsColourBasedOnEmotionalChange(Transform greenLiquidReference, float plusMinus)
+	void TweenVitalsColourBasedOnEmotionalChange(Transform jar, float plusMinus)
 	{
-		UIWidget obj = greenLiquidReference.GetComponent<UIWidget>();
+		UIWidget widget = jar.GetComponent<UIWidget>();
 		
 		TweenParms fill_colour_tween = new TweenParms();
-		fill_colour_tween.OnComplete(ColourFadeComplete,obj);
+		fill_colour_tween.OnComplete(ColourFadeComplete,widget);
 		fill_colour_tween.Ease(EaseType.EaseOutBounce);
 		
 		if (plusMinus > 0)
 		{
 			fill_colour_tween.Prop("color",new Color(0.0f, 1.0f, 0.0f, 1.0f));
-			HOTween.To(obj, 1.0f, fill_colour_tween);
+			HOTween.To(widget, 1.0f, fill_colour_tween);
 		}
 		else if (plusMinus < 0)
 		{
 			fill_colour_tween.Prop("color",new Color(1.0f, 0.0f, 0.0f, 1.0f));
-			HOTween.To(obj, 1.0f, fill_colour_tween);
+			HOTween.To(widget, 1.0f, fill_colour_tween);
 		}
 	}
 	
 	void ColourFadeComplete (TweenEvent e)
 	{
 		// Element 0 of parms is the widget passed to OnComplete when the colour tween was set up.
-		UIWidget obj = (UIWidget)((object[])e.parms)[0];
+		UIWidget widget = (UIWidget)((object[])e.parms)[0];
 		TweenParms fill_colour_tween = new TweenParms();
 		// Fades the jar back to white after the green or red flash.
 		fill_colour_tween.Prop("color",new Color(1, 1, 1, 1));
-		HOTween.To(obj, 1.0f, fill_colour_tween);
+		HOTween.To(widget, 1.0f, fill_colour_tween);
 	}
 	
 	void DestroyEmotionParticles ()

@@ -252,18 +252,18 @@ public class BrainlingPageManager:Manager
 	
 		itemManager.DestroyActiveObject();
 		
-		IEnumerator i = ((ICollection)avatar_emotions.PrioritizedEmotions).GetEnumerator();					
-		i.Reset();
+		IEnumerator entries = ((ICollection)avatar_emotions.PrioritizedEmotions).GetEnumerator();					
+		entries.Reset();
 		
 		// The default pair has a null key and a value of 0. Only emotions with a positive value
 		// can replace it.
 		KeyValuePair<string, float> pair = new KeyValuePair<string, float>();
-		while( i.MoveNext() ) 
+		while( entries.MoveNext() ) 
 		{
-			KeyValuePair<string, float> pair2 = (KeyValuePair<string, float>)i.Current;	
-			if(pair2.Value > pair.Value )
+			KeyValuePair<string, float> entry = (KeyValuePair<string, float>)entries.Current;	
+			if(entry.Value > pair.Value )
 			{
-				pair = pair2;	
+				pair = entry;	
 			}		
 		}
 		
@@ -306,21 +306,21 @@ public class BrainlingPageManager:Manager
 		string buttonName = button.name;
 		// Prefixes of 4, 7 and 15 characters are guarded by length, so short names give an empty
 		// string instead of throwing.
-		string left_string = buttonName.Length >= 4 ? buttonName.Substring(0,4): string.Empty;
-		string left_string2 = buttonName.Length >= 7 ? buttonName.Substring(0,7): string.Empty;
-		string left_string3 = buttonName.Length >= 15 ? buttonName.Substring(0,15): string.Empty;
+		string prefix4 = buttonName.Length >= 4 ? buttonName.Substring(0,4): string.Empty;
+		string prefix7 = buttonName.Length >= 7 ? buttonName.Substring(0,7): string.Empty;
+		string prefix15 = buttonName.Length >= 15 ? buttonName.Substring(0,15): string.Empty;
 		
 		NUSingletonMonoBehaviour<NUSoundManager>.Instance.Play("Audio/sfxMenuPopup");				
 		
 		
 		// Every clothes-category button (a name that starts with "clothescategory") is folded into
 		// one case. Its category is read later from the name after the 16th character.
-		if(left_string3 == "clothescategory")
+		if(prefix15 == "clothescategory")
         {
             buttonName = "clothingcategory_click";
    			Debug.Log("CHANGE CLOTHES CATEGORY");	
         }
-        else if(left_string == "icon")
+        else if(prefix4 == "icon")
         {
 			buttonName = "icon_clicked";
         }

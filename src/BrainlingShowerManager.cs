@@ -340,10 +340,10 @@ public class BrainlingShowerManager:MonoBehaviour {
 		if(soapParticles.Count >= maxParticleIns)
 		{
 			
-			GameObject obj = soapParticles[0];
+			GameObject oldest = soapParticles[0];
 			soapParticles.RemoveAt(0);
-			Destroy(obj);
-			obj = null;
+			Destroy(oldest);
+			oldest = null;
 		}
 		
 		soapParticles.Add(soap);

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class MPBTilingStars : MonoBehaviour {
 
-    Projector p;
+    Projector projector;
     Material material;
     Vector2 offset = Vector2.zero;
     Vector3 start_rotation;
@@ -14,16 +14,16 @@ public class MPBTilingStars : MonoBehaviour {
 
     // Use this for initialization
     void Awake () {
-        p = GetComponent<Projector>();
+        projector = GetComponent<Projector>();
         start_rotation = transform.localRotation.eulerAngles;
 
         // Copies the shared material so texture changes affect only this projector.
-        material = new Material(p.material);
-        p.material = material;
+        material = new Material(projector.material);
+        projector.material = material;
 
         //we must set the wrapmode of the texture to repeat, otherwise the shader overshoots the rect and we get artifacts
-        Texture t = material.GetTexture("_ShadowTex");
-        t.wrapMode = TextureWrapMode.Repeat;
+        Texture texture = material.GetTexture("_ShadowTex");
+        texture.wrapMode = TextureWrapMode.Repeat;
         
         NUBroadcastMessenger<NUItem>.AddListener("UseItem", NUItemHdr);
        
@@ -61,7 +61,7 @@ public class MPBTilingStars : MonoBehaviour {
             
     void Update()
     {
-        if (p.enabled) {
+        if (projector.enabled) {
             
             // Only offset.x is read; it grows by 0.1 degrees per frame, so the rotation speed
             // depends on the frame rate (60 fps gives 6 degrees per second).
