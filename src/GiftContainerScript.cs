@@ -82,9 +82,9 @@ public class GiftContainerScript : MonoBehaviour
 												// The reward is 100 to 249 coins, because
 												// Random.Range with int bounds excludes the upper
 												// bound.
-												int i = UnityEngine.Random.Range (100, 250);
-												coinsGainedLabel.text = "+" + i + "coins";
-												NUSingletonMonoBehaviour<MPBGiftManager>.Instance.coinsEarned += i;
+												int coins = UnityEngine.Random.Range (100, 250);
+												coinsGainedLabel.text = "+" + coins + "coins";
+												NUSingletonMonoBehaviour<MPBGiftManager>.Instance.coinsEarned += coins;
 												coinGainedObject.SetActive (true);
 
 												GameObject giftIconGO = FindChildTransformRecursive ("gift_icon", item.transform).gameObject;
@@ -105,7 +105,7 @@ public class GiftContainerScript : MonoBehaviour
 												}
 
 												NUSingleton<NUItemInventory>.Instance.AddItem (addItem);
-												NUSingleton<NUItemInventory>.Instance.AddCredits (i);
+												NUSingleton<NUItemInventory>.Instance.AddCredits (coins);
 
 												GameObject giftLabelGo = FindChildTransformRecursive ("gift_label", item.transform).gameObject;
 												UILabel giftLabel = giftLabelGo.GetComponent<UILabel> ();
@@ -152,31 +152,31 @@ public class GiftContainerScript : MonoBehaviour
 										giftObject.name = generatedItem.id;
 
 										// The int range 0..3 picks only blue, gold, green or red.
-										int i = UnityEngine.Random.Range (0, 4);
-										string assetScene = string.Empty;
+										int colour = UnityEngine.Random.Range (0, 4);
+										string presentSprite = string.Empty;
 
-										switch (i) {
+										switch (colour) {
 										case 0:
-												assetScene = "present_blue";
+												presentSprite = "present_blue";
 												break;
 										case 1:
-												assetScene = "present_gold";
+												presentSprite = "present_gold";
 												break;
 										case 2:
-												assetScene = "present_green";
+												presentSprite = "present_green";
 												break;
 										case 3:
-												assetScene = "present_red";
+												presentSprite = "present_red";
 												break;
 										default:
-												assetScene = "present_purple";
+												presentSprite = "present_purple";
 												break;
 										}
 
 										GameObject giftIconGO = FindChildTransformRecursive ("gift_icon", giftObject.transform).gameObject;
 										UI2DSprite giftIcon = giftIconGO.GetComponent<UI2DSprite> ();
 
-										giftIcon.sprite2D = Resources.Load<Sprite> (assetScene);
+										giftIcon.sprite2D = Resources.Load<Sprite> (presentSprite);
 						            								
 										giftIcon.MakePixelPerfect ();
 										giftIcon.MarkAsChanged ();
