@@ -93,10 +93,10 @@ public class GiftContainerScript : MonoBehaviour
 												NUItem addItem = NUSingleton<NUItemDatabase>.Instance.GetItemById (item.name);
 
 												foreach (NUAssetContainer aac in addItem.assets) {
-														// Only the atlas asset with id 0 becomes the
+														// Only the atlas Icon asset becomes the
 														// revealed icon, shrunk to 65% after pixel-perfect
 														// sizing.
-														if ((int)aac.id == 0 && aac.type == NUAssetContainer.Type.Atlas) {
+														if (aac.id == NUAssetContainer.Identifier.Icon && aac.type == NUAssetContainer.Type.Atlas) {
 																giftIcon.sprite2D = Resources.Load<Sprite> (aac.assetRef);
 																giftIcon.MakePixelPerfect ();
 																giftIcon.MarkAsChanged ();

@@ -115,7 +115,7 @@ public class MPBGiftManager : NUSingletonMonoBehaviour<MPBGiftManager>
             
             string dbCategory = null;
             
-            if ((int)randomCat == 0) { dbCategory = "fun"; }
+            if (randomCat == MPBQuest.QType.FUN) { dbCategory = "fun"; }
             else if (randomCat == MPBQuest.QType.FOOD) { dbCategory = "restaurant"; } 
             else if (randomCat == MPBQuest.QType.HEALTH) { dbCategory = "shower"; }
             else if (randomCat == MPBQuest.QType.CLOTHING) { dbCategory = "dressingroom"; }

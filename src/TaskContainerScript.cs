@@ -283,10 +283,10 @@ public class TaskContainerScript : MonoBehaviour {
 				    	} else if(qu.id == "BrainmashMiniGame"){
 				    		iconSprite.sprite2D = Resources.Load<Sprite>("arcade/selectGame_brainBash");
 				    	} else {
-				    		// Fallback icon: the item's Atlas asset whose id is 0. This needs
+				    		// Fallback icon: the item's Atlas asset whose id is Icon. This needs
 				    		// questItem to be set.
 				    		foreach (NUAssetContainer asset in qu.questItem.assets) {
-		    					if((int) asset.id == 0) {
+		    					if(asset.id == NUAssetContainer.Identifier.Icon) {
 		    						if(asset.type == NUAssetContainer.Type.Atlas) {
 		    							iconSprite.sprite2D = UnityEngine.Resources.Load<Sprite>(asset.assetRef);
 		    							iconSprite.MakePixelPerfect();
