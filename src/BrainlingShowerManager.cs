@@ -181,7 +181,7 @@ public class BrainlingShowerManager:MonoBehaviour {
 			
 			Quaternion rot = Quaternion.Euler(new Vector3(UnityEngine.Random.Range(0f,359f),0,UnityEngine.Random.Range(0f,359f)));
 			
-			Vector3 pos = new Vector3(UnityEngine.Random.Range((float)-12, (float)12),0,UnityEngine.Random.Range((float)-2,(float)2));
+			Vector3 pos = new Vector3(UnityEngine.Random.Range(-12f, 12f),0,UnityEngine.Random.Range(-2f,2f));
 			
 			GameObject my_soap = (GameObject)GameObject.Instantiate(soap, pos,  rot);
 			my_soap.name = "bubble_floor";

@@ -332,7 +332,7 @@ public class DragDropItemManager : MonoBehaviour
 		Destroy( ClothEffect, 5f );
 		// The int overload of Random.Range excludes its maximum, so the bonus is 1, 2 or 3, and it
 		// is added to BonusAgeYears as 0.01 to 0.03.
-		int  ageRandomiser = (int) UnityEngine.Random.Range(1,4);
+		int  ageRandomiser = UnityEngine.Random.Range(1,4);
 		popupScript.InitIcon("brain_age_brain");
 		popupScript.InitLabel("+" + System.Convert.ToString(ageRandomiser) + "%");
 		NUSingletonMonoBehaviour<MPBLifecycleManager>.Instance.BonusAgeYears += System.Convert.ToSingle(ageRandomiser)*0.01f;

@@ -44,7 +44,7 @@ public class MPBCloseGiftButton : MonoBehaviour {
 			icon.MakePixelPerfect ();
 			icon.MarkAsChanged ();
 
-			BoxCollider gameobjectBoxCollider = gameObject.GetComponent<BoxCollider>() as BoxCollider;
+			BoxCollider gameobjectBoxCollider = gameObject.GetComponent<BoxCollider>();
 			// Disabling the collider prevents any second click.
 			gameobjectBoxCollider.enabled = false;
 
