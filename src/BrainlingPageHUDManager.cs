@@ -728,7 +728,7 @@ public class BrainlingPageHUDManager : MonoBehaviour, IRoomSwitch
 
 			NUBroadcastMessenger<string>.Broadcast("SceneAction", "Dressup", MessengerMode.DONT_REQUIRE_LISTENER);
 			NUBroadcastMessenger<string>.Broadcast("RoomChanged","DressingRoom",MessengerMode.DONT_REQUIRE_LISTENER);
-			// Line 577 has just hidden the removal buttons, so this toggle shows them.
+			// The top of SwitchRooms has just hidden the removal buttons, so this toggle shows them.
 			this.GetComponent<BrainlingPageHUDManager>().ShowHideClothingRemovalButtons();
 			
 			break;
