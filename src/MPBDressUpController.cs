@@ -449,7 +449,7 @@ public class MPBDressUpController : MonoBehaviour
 
             character.GetComponent<Animator>().Play("twirl");            
 
-            if((bool)ChangeParticleSystem)
+            if(ChangeParticleSystem)
             {
                 Destroy(ChangeParticleSystem);
             }
@@ -508,7 +508,7 @@ public class MPBDressUpController : MonoBehaviour
     {
         // Materials[2] must exist; the shader and ramp texture are put on only when the shader
         // differs.
-        if (((Material)generator.currentSkinRenederer.materials[2]).shader.name != "Corus/BRDF")
+        if (generator.currentSkinRenederer.materials[2].shader.name != "Corus/BRDF")
         {
             generator.currentSkinRenederer.materials[2].shader = Shader.Find("Corus/BRDF");
             Texture ramp = (Texture)Resources.Load("bowl_socket_default_d", typeof(Texture));
