@@ -475,13 +475,13 @@ public class MPBDressUpController : MonoBehaviour
 
     public void PopulateCharacterElements()
     {
-        foreach (string element in generator.currentConfiguration.Keys) 
+        foreach (string category in generator.currentConfiguration.Keys) 
         {
             // Element names must contain "_socket_"; the item id is the lower-case text after it,
             // e.g. "Hat_socket_Cap02" gives "cap02".
-            string[] finalItem = generator.currentConfiguration[element].name.ToLower().Split(new string[] { "_socket_" }, StringSplitOptions.None);
+            string[] finalItem = generator.currentConfiguration[category].name.ToLower().Split(new string[] { "_socket_" }, StringSplitOptions.None);
             string finalItemId = finalItem[1];
-            NUSingleton<NUItemInventory>.Instance.equipedSlotsSimple[element] = finalItemId;
+            NUSingleton<NUItemInventory>.Instance.equipedSlotsSimple[category] = finalItemId;
         }
     }
 
