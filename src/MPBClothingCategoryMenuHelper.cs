@@ -44,19 +44,19 @@ public class MPBClothingCategoryMenuHelper : MonoBehaviour {
     {
 	}
 
-	private void RoomChangedHandler(string wr)
+	private void RoomChangedHandler(string room)
 	{
-		string wr_lower=wr.ToLower();
+		string room_lower=room.ToLower();
 		// Entering the dressing room moves the menu up to y -370; leaving moves it down to -500
 		// and closes it first.
-		if(wr_lower=="dressingroom" && current_room!="dressingroom"){
+		if(room_lower=="dressingroom" && current_room!="dressingroom"){
 			current_room="dressingroom";
 			TweenParms parms = new TweenParms ();
 			parms.Prop ("localPosition", new Vector3 (36, -370, 0.0f));
 			parms.Ease (EaseType.EaseOutCubic);
 			
 			HOTween.To (transform, 0.4f, parms);
-		}else if(current_room=="dressingroom" && wr_lower == "dressingroom"){
+		}else if(current_room=="dressingroom" && room_lower == "dressingroom"){
 			Debug.Log("MPBClothingCategoryMenuHelper : ROOM CHANGED : KEEP CURRENT STATE");
 		}else if(current_room=="dressingroom"){
 			if(_menuOpen){      
