@@ -301,9 +301,9 @@ using System;
 	/// picked here.
 	/// </summary>
 	public NUInventorySlot GetItemSlot(string category){
-		foreach(NUInventorySlot item in equipmentSlots) {
-			if(item.category == category){
-				return item;
+		foreach(NUInventorySlot slot in equipmentSlots) {
+			if(slot.category == category){
+				return slot;
 			}
 		}
 		return null;
@@ -330,11 +330,11 @@ using System;
 	public List<NUItem> GetEquippedItems(){
 		List<NUItem> equips_r = new List<NUItem>();
 		// This is not the order you fill in the order that it was configured in the item database
-		foreach(NUInventorySlot item in equipmentSlots) {
+		foreach(NUInventorySlot slot in equipmentSlots) {
 			// A slot that was never equipped has no key and reads as empty.
-			NUItem i = equipedItems.ContainsKey(item) ? equipedItems[item] : null;
-			if(i != null){
-				equips_r.Add(i);
+			NUItem equipped = equipedItems.ContainsKey(slot) ? equipedItems[slot] : null;
+			if(equipped != null){
+				equips_r.Add(equipped);
 			}
 		}
 		return equips_r;
@@ -344,31 +344,31 @@ using System;
 
 		List<NUItem> equips_r = new List<NUItem>();
 		// This is not the order you fill in the order that it was configured in the item database
-		foreach(NUInventorySlot item in equipmentSlots) {
-			if(item.category == id){
-			NUItem i = equipedItems.ContainsKey(item) ? equipedItems[item] : null;
-			if(i != null){
-					equips_r.Add(i);
+		foreach(NUInventorySlot slot in equipmentSlots) {
+			if(slot.category == id){
+			NUItem equipped = equipedItems.ContainsKey(slot) ? equipedItems[slot] : null;
+			if(equipped != null){
+					equips_r.Add(equipped);
 				}
 			}
 		}
 		return equips_r;
 	}
 	public void RemoveEquippedItemBySocket(string id){
-			foreach(NUInventorySlot item in equipmentSlots) {
-				if(item.socket == id){
+			foreach(NUInventorySlot slot in equipmentSlots) {
+				if(slot.socket == id){
 				// Clearing stores null rather than removing the key, which keeps later indexer
 				// lookups from throwing.
-				equipedItems[item] = null;
+				equipedItems[slot] = null;
 			}
 		}
 	}
 	public NUItem GetEquippedItemBySocket(string id){
-		foreach(NUInventorySlot item in equipmentSlots) {
-			if(item.socket == id){
-				NUItem i = equipedItems.ContainsKey(item) ? equipedItems[item] : null;
-				if(i != null){
-					return i;
+		foreach(NUInventorySlot slot in equipmentSlots) {
+			if(slot.socket == id){
+				NUItem equipped = equipedItems.ContainsKey(slot) ? equipedItems[slot] : null;
+				if(equipped != null){
+					return equipped;
 				}
 			}
 		}
