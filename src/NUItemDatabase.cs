@@ -282,9 +282,9 @@ public class NUItemDatabase : NUSingleton<NUItemDatabase>
 		// SaveDatabaseToPersistantStore writes.
 		List<object> dbs = (List<object>)dataObj["db"];
 
-		foreach(var rewardData in dbs)
+		foreach(var itemData in dbs)
 		{
-			NUItem item = NUItem.DeserializeFromJSON((string)rewardData);
+			NUItem item = NUItem.DeserializeFromJSON((string)itemData);
 			items.Add(item);
 		}	
 
