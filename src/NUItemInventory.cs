@@ -488,8 +488,7 @@ using System;
 		// Items are keyed by id, so two objects sharing an id collapse to whichever is written
 		// last.
 		foreach (KeyValuePair<NUItem,int> entry in itemCounts){
-			NUItem k = entry.Key;
-			storeItems[k.id] = entry.Value;
+			storeItems[entry.Key.id] = entry.Value;
 		}
 		// Item counts and consumed ids are stored as JSON strings nested inside the outer object
 		// and must be parsed twice on load.
