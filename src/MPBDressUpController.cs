@@ -132,11 +132,11 @@ public class MPBDressUpController : MonoBehaviour
                         LastClothing.Add(attribute.Key, perviousItem[2]);
                     }
                     ChangeElement(attribute.Key, attribute.Value, 0, true, null);
-                    Transform socketName = GameObject.Find(socketMapper[attribute.Key]).transform;
+                    Transform socket = GameObject.Find(socketMapper[attribute.Key]).transform;
                     GameObject efx = (GameObject)Instantiate(Resources.Load("item_highlight_stars"));
                     Destroy(efx, 1.5f);
                     efx.transform.localPosition = Vector3.zero;
-                    efx.transform.position = socketName.position;
+                    efx.transform.position = socket.position;
                     // The stars are moved 3 units along -Z from the socket, likely toward the
                     // camera.
                     Vector3 newPos = new Vector3(0,0,-3f);
