@@ -132,11 +132,11 @@ public class MPBDressUpController : MonoBehaviour
                         LastClothing.Add(attribute.Key, perviousItem[2]);
                     }
                     ChangeElement(attribute.Key, attribute.Value, 0, true, null);
-                    Transform socketName = GameObject.Find(socketMapper[attribute.Key]).transform;
+                    Transform socket = GameObject.Find(socketMapper[attribute.Key]).transform;
                     GameObject efx = (GameObject)Instantiate(Resources.Load("item_highlight_stars"));
                     Destroy(efx, 1.5f);
                     efx.transform.localPosition = Vector3.zero;
-                    efx.transform.position = socketName.position;
+                    efx.transform.position = socket.position;
                     // The stars are moved 3 units along -Z from the socket, likely toward the
                     // camera.
                     Vector3 newPos = new Vector3(0,0,-3f);
@@ -449,7 +449,7 @@ public class MPBDressUpController : MonoBehaviour
 
             character.GetComponent<Animator>().Play("twirl");            
 
-            if((bool)ChangeParticleSystem)
+            if(ChangeParticleSystem)
             {
                 Destroy(ChangeParticleSystem);
             }
@@ -475,13 +475,13 @@ public class MPBDressUpController : MonoBehaviour
 
     public void PopulateCharacterElements()
     {
-        foreach (string element in generator.currentConfiguration.Keys) 
+        foreach (string category in generator.currentConfiguration.Keys) 
         {
             // Element names must contain "_socket_"; the item id is the lower-case text after it,
             // e.g. "Hat_socket_Cap02" gives "cap02".
-            string[] finalItem = generator.currentConfiguration[element].name.ToLower().Split(new string[] { "_socket_" }, StringSplitOptions.None);
+            string[] finalItem = generator.currentConfiguration[category].name.ToLower().Split(new string[] { "_socket_" }, StringSplitOptions.None);
             string finalItemId = finalItem[1];
-            NUSingleton<NUItemInventory>.Instance.equipedSlotsSimple[element] = finalItemId;
+            NUSingleton<NUItemInventory>.Instance.equipedSlotsSimple[category] = finalItemId;
         }
     }
 
@@ -508,7 +508,7 @@ public class MPBDressUpController : MonoBehaviour
     {
         // Materials[2] must exist; the shader and ramp texture are put on only when the shader
         // differs.
-        if (((Material)generator.currentSkinRenederer.materials[2]).shader.name != "Corus/BRDF")
+        if (generator.currentSkinRenederer.materials[2].shader.name != "Corus/BRDF")
         {
             generator.currentSkinRenederer.materials[2].shader = Shader.Find("Corus/BRDF");
             Texture ramp = (Texture)Resources.Load("bowl_socket_default_d", typeof(Texture));
