@@ -111,13 +111,13 @@ public class NUSoundManager : NUSingletonMonoBehaviour<NUSoundManager> {
             }
         }
 
-        loopInfo info2;
-        info2.source = gameObject.AddComponent<AudioSource>();
-        info2.path = soundPath;
-        info2.source.loop = true;
-        info2.source.clip = Resources.Load (soundPath) as AudioClip;
-        info2.source.Play();
-        m_loopChannels.Add(info2);
+        loopInfo newLoop;
+        newLoop.source = gameObject.AddComponent<AudioSource>();
+        newLoop.path = soundPath;
+        newLoop.source.loop = true;
+        newLoop.source.clip = Resources.Load (soundPath) as AudioClip;
+        newLoop.source.Play();
+        m_loopChannels.Add(newLoop);
     }
     
     public void SetLoopPitch(string soundPath, float pitch)
