@@ -55,12 +55,12 @@ public class NUDialogItem
 		item.iconRef = (string) objDict["iconRef"];
 		item.type = (string) objDict["type"];
 		
-		List<object> js = (List<object>) objDict["assets"];
+		List<object> jsonAssets = (List<object>) objDict["assets"];
 		
 		// A JSON null for assets leaves the list empty rather than null.
-		if(js != null)
+		if(jsonAssets != null)
 		{
-			foreach(object asset in js)
+			foreach(object asset in jsonAssets)
 			{
 				string jsonAsset = (string) asset;
 				item.assets.Add(NUAssetContainer.DeserializeFromJSON(jsonAsset));

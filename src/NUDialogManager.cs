@@ -140,13 +140,13 @@ public class NUDialogManager : NUSingleton<NUDialogManager>
 		
 		Dictionary<string, object> objDict = Json.Deserialize(text) as Dictionary<string,object>;
 
-		List<object> js = (List<object>) objDict["DialogItems"];
+		List<object> jsonItems = (List<object>) objDict["DialogItems"];
 		
-		foreach(object item in js)
+		foreach(object item in jsonItems)
 		{
-			NUDialogItem i = NUDialogItem.DeserializeFromJSON((string) item);
+			NUDialogItem dialog = NUDialogItem.DeserializeFromJSON((string) item);
 			// Appends without clearing dialogItems, so loading twice duplicates entries.
-			dialogItems.Add(i);
+			dialogItems.Add(dialog);
 		}
 	}
 }
