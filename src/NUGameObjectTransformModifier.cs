@@ -7,7 +7,7 @@ using UnityEngine;
 [System.Serializable]
 public class NUGameObjectTransformModifier : MonoBehaviour 
 {
-	private GameObject o;
+	private GameObject movedObject;
 	
 	public string name; 
 	public Transform transform;
@@ -21,32 +21,32 @@ public class NUGameObjectTransformModifier : MonoBehaviour
 	
 	void Start () 
 	{
-		o = GameObject.Find(name);
+		movedObject = GameObject.Find(name);
 		
-		if(o!= null)
+		if(movedObject!= null)
 		{
 			//move it over. An object at the scene root has no parent name: "" marks it for the root.
-			originalParentName = o.transform.parent != null ? o.transform.parent.name : "";
+			originalParentName = movedObject.transform.parent != null ? movedObject.transform.parent.name : "";
 			
-			originalPositions = o.transform.localPosition;
-			originalRotation = o.transform.localRotation;
-			originalScale = o.transform.localScale;
+			originalPositions = movedObject.transform.localPosition;
+			originalRotation = movedObject.transform.localRotation;
+			originalScale = movedObject.transform.localScale;
 			
 			// Here transform is this class's public field, set in the inspector, not the
 			// component's own transform.
-			o.transform.parent = transform;
-			o.transform.localPosition = Vector3.zero;
-			o.transform.localRotation = Quaternion.identity;
-			o.transform.localScale = Vector3.one;
+			movedObject.transform.parent = transform;
+			movedObject.transform.localPosition = Vector3.zero;
+			movedObject.transform.localRotation = Quaternion.identity;
+			movedObject.transform.localScale = Vector3.one;
 		}
 		else if(placeHolder != null)
 		{
 			//create a new place holder at the spot.
-			o = Instantiate(placeHolder) as GameObject;
-			o.transform.parent = transform;
-			o.transform.localPosition = Vector3.zero;
-			o.transform.localRotation = Quaternion.identity;
-			o.transform.localScale = Vector3.one;
+			movedObject = Instantiate(placeHolder) as GameObject;
+			movedObject.transform.parent = transform;
+			movedObject.transform.localPosition = Vector3.zero;
+			movedObject.transform.localRotation = Quaternion.identity;
+			movedObject.transform.localScale = Vector3.one;
 		}
 	}
 	
@@ -63,10 +63,10 @@ public class NUGameObjectTransformModifier : MonoBehaviour
 		
 		if(original != null || originalParentName == "")
 		{
-			o.transform.parent = original != null ? original.transform : null;
-			o.transform.localPosition = originalPositions;
-			o.transform.localRotation = originalRotation;
-			o.transform.localScale = originalScale;
+			movedObject.transform.parent = original != null ? original.transform : null;
+			movedObject.transform.localPosition = originalPositions;
+			movedObject.transform.localRotation = originalRotation;
+			movedObject.transform.localScale = originalScale;
 		}
 	}
 }
