@@ -24,9 +24,9 @@ public class SlideNumber : MonoBehaviour {
             transform.position = pos;
 
 
-            Vector3 s = transform.localScale;
-            s += new Vector3(2,2,2) * Time.deltaTime ;
-            transform.localScale = s;
+            Vector3 scale = transform.localScale;
+            scale += new Vector3(2,2,2) * Time.deltaTime ;
+            transform.localScale = scale;
         }
         else
         {
