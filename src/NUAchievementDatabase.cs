@@ -196,17 +196,17 @@ public class NUAchievementDatabase : NUSingleton<NUAchievementDatabase> {
 			achievements.Add(item);
 		}
 
-		List<object> JSONACAchievements  = (List<object>)dicDB ["AwardedAchievements"];
+		List<object> JSONAwardedAchievements  = (List<object>)dicDB ["AwardedAchievements"];
 
-		if (JSONACAchievements != null) {
-			foreach (object achievementDB in JSONACAchievements) {
+		if (JSONAwardedAchievements != null) {
+			foreach (object achievementDB in JSONAwardedAchievements) {
 				awardedAchievements.Add ((string)achievementDB);
 			}
 		}
 
-		Dictionary<string, object> JSONACEchievementEvents  = (Dictionary<string, object>)dicDB ["AchievementsEvents"];  
-		if (JSONACEchievementEvents != null) {
-			foreach (KeyValuePair<string, object> achievementDB in JSONACEchievementEvents) {
+		Dictionary<string, object> JSONAchievementEvents  = (Dictionary<string, object>)dicDB ["AchievementsEvents"];  
+		if (JSONAchievementEvents != null) {
+			foreach (KeyValuePair<string, object> achievementDB in JSONAchievementEvents) {
 				// MiniJSON yields numbers as long, so they are converted back to int.
 				achievementEventsList[achievementDB.Key] = Convert.ToInt32(achievementDB.Value);
 			}
