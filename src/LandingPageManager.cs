@@ -57,14 +57,14 @@ public class LandingPageManager : Manager
 		btn_parms.Delay(1.5f);
 		HOTween.To ( btn_play , 0.7f, btn_parms  );
 
-		Transform btn_noads = content.FindChild("btn_buyCoins");
-		Vector3 btn_noads_init_pos = btn_noads.localPosition;
-		btn_noads.localPosition = new Vector3( btn_noads_init_pos.x, btn_noads_init_pos.y - 500, btn_noads_init_pos.z );
-		TweenParms noaadsPrams = new TweenParms();
-		noaadsPrams.NewProp( "localPosition", new Vector3(btn_noads_init_pos.x , btn_noads_init_pos.y, btn_noads_init_pos.z));
-		noaadsPrams.Ease(EaseType.EaseOutBack);
-		noaadsPrams.Delay(1.6f);
-		HOTween.To ( btn_noads , 0.7f, noaadsPrams  );
+		Transform btn_buyCoins = content.FindChild("btn_buyCoins");
+		Vector3 btn_buyCoins_init_pos = btn_buyCoins.localPosition;
+		btn_buyCoins.localPosition = new Vector3( btn_buyCoins_init_pos.x, btn_buyCoins_init_pos.y - 500, btn_buyCoins_init_pos.z );
+		TweenParms buyCoinsParms = new TweenParms();
+		buyCoinsParms.NewProp( "localPosition", new Vector3(btn_buyCoins_init_pos.x , btn_buyCoins_init_pos.y, btn_buyCoins_init_pos.z));
+		buyCoinsParms.Ease(EaseType.EaseOutBack);
+		buyCoinsParms.Delay(1.6f);
+		HOTween.To ( btn_buyCoins , 0.7f, buyCoinsParms  );
 	}
 	#endregion
 	//--------------------------------------------------------------------------------
