@@ -19,7 +19,7 @@ public class ComScore : MonoBehaviour {
             EnterForeground();
     }
 
-    private static void Initialize(string customerC2, string PublishedSecret)
+    private static void Initialize(string customerC2, string publisherSecret)
     {
         #if UNITY_IOS
             Debug.LogWarning("ComScore not Implemented for iOS yet.");
@@ -32,7 +32,7 @@ public class ComScore : MonoBehaviour {
                 using (var context = player.GetStatic<AndroidJavaObject>("currentActivity")) {
                     comscore.CallStatic("setAppContext", context);
                     comscore.CallStatic("setCustomerC2", customerC2);
-                    comscore.CallStatic("setPublisherSecret", PublishedSecret);
+                    comscore.CallStatic("setPublisherSecret", publisherSecret);
                 }
             }
         }
