@@ -23,7 +23,7 @@ namespace QuaneTro
 
 		private void Update()
 		{
-			if(Misc2.isMobilePlatform())
+			if(Misc.isMobilePlatform())
 			{
 				updateRequestMove();
 			}
@@ -61,7 +61,7 @@ namespace QuaneTro
 
 			float hRaw = 0.0f;
 			float vRaw = 0.0f;
-			if(!Misc2.isMobilePlatform())
+			if(!Misc.isMobilePlatform())
 			{
 				hRaw = Input.GetAxis("Horizontal");
 				vRaw = Input.GetAxis("Vertical");

@@ -12,7 +12,7 @@ namespace QuaneTro
 			
 			float hRaw = 0.0f;
 			float vRaw = 0.0f;
-			if(!Misc2.isMobilePlatform())
+			if(!Misc.isMobilePlatform())
 			{
                 hRaw = Input.GetAxis("Horizontal");
                 vRaw = Input.GetAxis("Vertical");
