@@ -143,7 +143,7 @@ namespace QuaneTro
 			Vector3 pRotation = initalRotation;
 			if (pressed)
 			{
-				pRotation.y += ((int)side == 0) ? (-paddleRotation) : (paddleRotation);
+				pRotation.y += (side == ScreenSide.LEFT) ? (-paddleRotation) : (paddleRotation);
 			}
 
 			// The Slerp step is paddleSpeed * fixedDeltaTime; 30 * 0.02 gives 0.6 of the way per
