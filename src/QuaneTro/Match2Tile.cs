@@ -47,7 +47,7 @@ namespace QuaneTro
 		private float startSpeed = 1f;
 		private float clickSpeed = 2.5f;
 		private float pauseSpeed = 5f;
-		private float pauseEnd	= 180;
+		private float pauseEnd	= angleBack;
 		
 		
 		void Start ()
