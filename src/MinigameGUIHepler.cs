@@ -119,7 +119,7 @@ public class MinigameGUIHepler : MonoBehaviour {
 	public void MinigameEventHndlr(string evnt)
 	{
 		if(evnt == "LevelFinished" && HaveBonusCreaditsBeenAwarded == false) {
-			int bonusCreaditsAmount = Convert.ToInt32(gameScoreAmount / CoinConversionRate);
+			int bonusCreaditsAmount = gameScoreAmount / CoinConversionRate;
 			CompleteCoinAmount.text = "+" + bonusCreaditsAmount + " COINS";
 			NUSingleton<NUItemInventory>.Instance.AddBonusCredits(bonusCreaditsAmount);
 			blocker.SetActive(true);
