@@ -74,17 +74,18 @@ public class NUSettings : NUSingleton<NUSettings> {
                     content = File.ReadAllText(path);
                 }
 
+                Dictionary<string, object> dict = Json.Deserialize (content) as Dictionary<string, object>;
+
                 //If no content or file exists, try and grab from resources
-                if (!(Json.Deserialize (content) is Dictionary<string, object>))
+                if (dict == null)
                 {
                     TextAsset res = Resources.Load("AppSettings") as TextAsset;
                     content = res.text;
+                    dict = Json.Deserialize (content) as Dictionary<string, object>;
                 }
                                              
                 Debug.Log("File Read:" + path);
                 Debug.Log("File Content:" + content);
-
-                Dictionary<string, object> dict = Json.Deserialize (content) as Dictionary<string, object>;
 
 				Dictionary<string, object> stored = dict ["Settings"] as Dictionary<string, object>;
 				settings = new Dictionary<string, string>();
